@@ -1,0 +1,7 @@
+namespace Dk.Zentevia.Tax.SAPro
+{
+    internal interface IDateFormat
+    {
+        string DateFormat { get; }
+    }
+}

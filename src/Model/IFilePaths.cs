@@ -1,0 +1,12 @@
+using Dk.Zentevia.Tax.Common.SAPro;
+
+namespace Dk.Zentevia.Tax.SAPro.Model
+{
+    /// <summary>
+    /// The path to the general layout file.
+    /// </summary>
+    internal interface IFilePaths
+    {
+        string GeneralLayoutFilePath { get; }
+    }
+}

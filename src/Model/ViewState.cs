@@ -1,0 +1,16 @@
+namespace Dk.Zentevia.Tax.SAPro.Model
+{
+    /// <summary>
+    /// Tells view code whether all forms are shown or only those with data.
+    /// </summary>
+    public interface IVisibilityContext
+    {
+        ShowVisibility Visibility { get; }
+    }
+
+    internal interface IVmQuery
+    {
+        bool IsSkemaVisible(IBaseSkema skema);
+        bool IsFeltVisible(IFelt felt);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dk.Zentevia.Tax.SAPro.Ui
+{
+    /// <summary>
+    /// Shows the other views, or restarts for another person.
+    /// </summary>
+    public interface IUi
+    {
+        void ShowLogView();
+        void ShowXmlView();
+        void RestartWithOtherPerson();
+    }
+}
