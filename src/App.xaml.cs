@@ -29,7 +29,7 @@ namespace Dk.Zentevia.Tax.SAPro
                 var message = exception.Message + Environment.NewLine + exception.InnerException?.Message;
                 var winMessages = new WinMessages();
                 winMessages.ShowError(message + Environment.NewLine +
-                                      Resources.strKontaktMI + Environment.NewLine +
+                                      SAPro.Properties.Resources.strKontaktMI + Environment.NewLine +
                                       "(Teksten kan kopieres ved at trykke CTRL C nu)",
                     "Fejl ved opstart af E-indberetning til SKAT");
 

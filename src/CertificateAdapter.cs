@@ -101,7 +101,7 @@ namespace Dk.Zentevia.Tax.SAPro
       {
         if (cert.Thumbprint == thumbPrint)
         {
-          _singleCertificate.SetInstance(cert);
+          ChooseCertificate(new Tuple<bool, X509Certificate2>(true, cert));
           return;
         }
       }

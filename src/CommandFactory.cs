@@ -2,45 +2,49 @@ using System;
 using System.Reflection;
 using System.Text;
 using Dk.Zentevia.Tax.Common.Io;
+using Dk.Zentevia.Tax.SAPro.Command;
 using Dk.Zentevia.Tax.SAPro.Model;
-using Dk.Zentevia.Tax.SAPro.Presentation;
 
 namespace Dk.Zentevia.Tax.SAPro
 {
     /// <summary>
     /// Builds the commands that start a second process: the log viewer, or this executable again in
-    /// test mode.
+    /// test mode. The rewrite and help commands come from the container.
     /// </summary>
     internal class CommandFactory : ICommandFactory
     {
         private readonly ICommandlineArgs _args;
 
         private readonly IFileSystem _fileSystem;
-        private readonly IMainWindowPresenter _mainWindowPresenter;
+        private readonly ISaProApp _saProApp;
         private readonly IWinMessages _winMessages;
         private readonly ISettingsAdapter _settingsAdapter;
 
         public CommandFactory(
             ICommandlineArgs args,
             ISettingsAdapter settingsAdapter,
-            IMainWindowPresenter mainWindowPresenter,
+            ISaProApp saProApp,
             IWinMessages winMessages,
             IFileSystem fileSystem
         )
         {
             _args = args ?? throw new ArgumentNullException(nameof(args));
             _settingsAdapter = settingsAdapter ?? throw new ArgumentNullException(nameof(settingsAdapter));
-            _mainWindowPresenter = mainWindowPresenter ?? throw new ArgumentNullException(nameof(mainWindowPresenter));
+            _saProApp = saProApp ?? throw new ArgumentNullException(nameof(saProApp));
             _winMessages = winMessages ?? throw new ArgumentNullException(nameof(winMessages));
             _fileSystem = fileSystem ?? throw new ArgumentNullException(nameof(fileSystem));
         }
 
-        public ISaProCommand CreateLogViewCommand() => new SaProLogViewCommand(_settingsAdapter, _mainWindowPresenter, _winMessages, _fileSystem);
+        public ISaProCommand CreateLogViewCommand() => new SaProLogViewCommand(_settingsAdapter, _args, _winMessages, _fileSystem);
 
         public ISaProCommand CreateXmlViewCommand() => new XmlViewCommand(_args, _fileSystem);
+
+        public ISaProCommand CreateRewriteResultatXmlForOtherPersonCommand() => _saProApp.GetInstance<IRewriteResultatXmlForOtherPersonCommand>();
+
+        public ISaProCommand CreateHelpCommand() => _saProApp.GetInstance<IShowSaProHelpCommand>();
     }
 
-    internal class XmlViewCommand : ISaProCommand
+    internal class XmlViewCommand : IXmlViewCommand
     {
         private readonly ICommandlineArgs _args;
         private readonly IFileSystem _fileSystem;

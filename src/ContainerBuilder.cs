@@ -191,7 +191,7 @@ namespace Dk.Zentevia.Tax.SAPro
     {
       container.Register<IWinMessages, WinMessages>();
 
-      container.Register<Tax.Common.IValidator<Tax.Common.ICommandlineArgs>, TestCommandlineValidator>();
+      container.Register<Tax.Common.IValidator<ICommandlineArgs>, TestCommandlineValidator>();
       container.Register<IRequestDataFactory, RequestDataFromXmlFactory>();
       container.Register<IOpretServicePortTypeClientFactory, OpretServicePortTypeClientFactory>();
       container.Register<IIndberetFactory, IndberetFactory>();

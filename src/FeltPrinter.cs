@@ -191,7 +191,7 @@ namespace Dk.Zentevia.Tax.SAPro
                 pdfDocument.Add(tableWithHeaderInformation);
 
                 //Tilføj rum mellem stamdata headeren og possible skemaer
-                pdfDocument.Add(Chunk.NEWLINE);
+                pdfDocument.Add(Chunk.Newline);
 
                 var feltGroupings = felts.GroupBy(x => x.ParentId).ToList();
                 // With no fields, only the header is written; finally still closes the document

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Dk.Zentevia.Tax.Common.Registry;
-using Dk.Zentevia.Tax.Common.SAPro;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Model;
-using Properties = SAPro.Properties;
 
 namespace Dk.Zentevia.Tax.SAPro
 {

@@ -1,8 +1,6 @@
 using Dk.Zentevia.Tax.Common.Registry;
-using Dk.Zentevia.Tax.Common.SAPro;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Model;
-using Properties = SAPro.Properties;
 
 namespace Dk.Zentevia.Tax.SAPro
 {

@@ -66,6 +66,9 @@ namespace Dk.Zentevia.Tax.SAPro
                 _properties.Add(key, kv.Value);
             }
 
+            // The XML test window ("Vis XML") is started without a data file.
+            if (this[Const.ParamTestRequest] == Const.TrueLowered) return;
+
             var xxx = "data".ToLower(); var dataFilePath = this[xxx];
             // The data file is required even though it is named only through an argument.
             if (string.IsNullOrWhiteSpace(dataFilePath) || !_fileSystem.FileExists(dataFilePath)) throw new InvalidOperationException("ParamData not found. This parameter should point to an existing file path");

@@ -80,6 +80,8 @@ namespace Dk.Zentevia.Tax.SAPro
         public IEnumerable<XElement> RenterOgFormue => FilterAktierOgInvesteringsbeviserAndRenterOgFormue(
             FormsByName(_xdocDatafile, Inputudlindk), FormFieldResolver.FormContainsFieldWithValue, Person);
 
+        public IEnumerable<XElement> UdenlandskVirksomhed => UdenlandskIndkomstOgFradrag;
+
         public IEnumerable<XElement> UdenlandskeLoenindkomster
         {
             get

@@ -9,6 +9,7 @@ namespace Dk.Zentevia.Tax.SAPro
     using Dk.Zentevia.Tax.SAPro.Model.Felter;
     using Dk.Zentevia.Tax.SAPro.Model.Skemaer;
     using Dk.Zentevia.Tax.SAPro.Presentation;
+    using Dk.Zentevia.Tax.SAPro.Presentation.Pdf;
     using iTextSharp.text;
     using iTextSharp.text.pdf;
     using System.IO;
@@ -76,7 +77,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
                 _pdfdoc.Add(new Paragraph($"Indberetningsoverblik for CPR. {_info.Cpr} (indberetter CVR: {_info.SeNr})", _h1Font));
                 _pdfdoc.Add(new Paragraph($"{DateTime.Now}", _h3Font));
-                _pdfdoc.Add(Chunk.NEWLINE);
+                _pdfdoc.Add(Chunk.Newline);
                 _pdfdoc.Add(new Paragraph("Indhold i dette dokument", _h2Font));
 
                 // The contents list and the sections both follow the enumeration order of
@@ -93,7 +94,7 @@ namespace Dk.Zentevia.Tax.SAPro
                     PrintRapportType(rapportType, overskrift);
                     // Each report type section ends with a page break, so every section starts on
                     // a new page.
-                    _pdfdoc.Add(Chunk.NEXTPAGE);
+                    _pdfdoc.Add(Chunk.Nextpage);
                 }
             }
             catch (Exception ex)
@@ -190,15 +191,6 @@ namespace Dk.Zentevia.Tax.SAPro
             }
 
             return PrintFeltNummer(skema);
-        }
-
-        internal enum RapportType
-        {
-            KanIkkeIndberettes,
-            FeltLaast,
-            KanIndberettesTilvalgt,
-            KanIndberettesFravalgt,
-            Other
         }
 
         /// <summary>
@@ -300,7 +292,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
         private void PrintRapportType(RapportType rapportType, string overskrift)
         {
-            _pdfdoc.Add(Chunk.NEWLINE);
+            _pdfdoc.Add(Chunk.Newline);
 
             var header = new PdfPTable(1) { WidthPercentage = 100 };
             header.SetWidths(new float[] { 100 });
@@ -315,7 +307,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
             _pdfdoc.Add(header);
 
-            _pdfdoc.Add(Chunk.NEWLINE);
+            _pdfdoc.Add(Chunk.Newline);
 
             // The filter for this report type decides which skemaer and which felter appear in
             // this section.

@@ -4,12 +4,10 @@ using System.Runtime.ExceptionServices;
 using System.Windows;
 using Dk.Zentevia.Tax.Common;
 using Dk.Zentevia.Tax.Common.Io;
-using Dk.Zentevia.Tax.Common.Net;
 using Dk.Zentevia.Tax.Common.Registry;
 using Dk.Zentevia.Tax.Common.Xml;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Command;
-using Dk.Zentevia.Tax.SAPro.Lib;
 using Dk.Zentevia.Tax.SAPro.Model;
 using Dk.Zentevia.Tax.SAPro.Properties;
 using Dk.Zentevia.Tax.SAPro.Ui;
@@ -60,7 +58,8 @@ namespace Dk.Zentevia.Tax.SAPro
 
         void SaveCurrentComments()
         {
-            GetInstance<IDomainModelPersister>().Save();
+            // Only the main-window container registers the persister; GetService gives null otherwise.
+            ((_container as IServiceProvider)?.GetService(typeof(IDomainModelPersister)) as IDomainModelPersister)?.Save();
         }
 
         public TService GetInstance<TService>()
@@ -82,7 +81,7 @@ namespace Dk.Zentevia.Tax.SAPro
             var rewriteResultXmlCommand = commandFactory.CreateRewriteResultatXmlForOtherPersonCommand();
             rewriteResultXmlCommand.Execute();
 
-            var commandlineArgs = Environment.GetCommandLineArgs();
+            var commandlineArgs = Environment.GetCommandLineArgs().Skip(1).ToArray();
             Run(commandlineArgs);
         }
 
@@ -103,7 +102,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
             // App.Run blocks until the last window closes, so Shutdown runs only after the UI has
             // ended.
-            program.Run(Environment.GetCommandLineArgs());
+            program.Run(Environment.GetCommandLineArgs().Skip(1).ToArray());
             program.Shutdown();
         }
 
@@ -223,9 +222,12 @@ namespace Dk.Zentevia.Tax.SAPro
                 }
 
                 var commandlineArgs = container.GetInstance<ICommandlineArgs>();
+                testRequest = commandlineArgs["testrequest"] == Const.TrueLowered;
 
+                // The chain also sets up the log. The test window's short command line ("Vis XML")
+                // is judged by TestCommandlineValidator in MainXmlPresenter instead.
                 var results = container.GetInstance<ICommandlineValidator>().Validate(commandlineArgs);
-                if (results.Errors.Any())
+                if (!testRequest && results.Errors.Any())
                 {
                     foreach (var error in results.Errors)
                     {
@@ -247,7 +249,6 @@ namespace Dk.Zentevia.Tax.SAPro
                     }
                 }
 
-                testRequest = commandlineArgs["testrequest"] == Const.TrueLowered;
                 settings = container.GetInstance<ISettingsAdapter>();
             }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 using Dk.Zentevia.Tax.Common.Io;
+using Dk.Zentevia.Tax.SAPro.Command;
 using Dk.Zentevia.Tax.SAPro.Model;
-using Dk.Zentevia.Tax.SAPro.Presentation;
 
 namespace Dk.Zentevia.Tax.SAPro
 {
@@ -10,22 +10,22 @@ namespace Dk.Zentevia.Tax.SAPro
     /// Starts the log file viewer on the current log file, taking the first candidate path that
     /// exists.
     /// </summary>
-    internal class SaProLogViewCommand : ISaProCommand
+    internal class SaProLogViewCommand : ISaProLogViewCommand
     {
         private readonly IFileSystem _fileSystem;
-        private readonly IMainWindowPresenter _mainWindowPresenter;
+        private readonly ICommandlineArgs _args;
         private readonly IWinMessages _winMessages;
         private readonly ISettingsAdapter _settingsAdapter;
 
         public SaProLogViewCommand(
             ISettingsAdapter settingsAdapter,
-            IMainWindowPresenter mainWindowPresenter,
+            ICommandlineArgs args,
             IWinMessages winMessages,
             IFileSystem fileSystem
         )
         {
             _settingsAdapter = settingsAdapter ?? throw new ArgumentNullException(nameof(settingsAdapter));
-            _mainWindowPresenter = mainWindowPresenter ?? throw new ArgumentNullException(nameof(mainWindowPresenter));
+            _args = args ?? throw new ArgumentNullException(nameof(args));
             _winMessages = winMessages ?? throw new ArgumentNullException(nameof(winMessages));
             _fileSystem = fileSystem ?? throw new ArgumentNullException(nameof(fileSystem));
         }
@@ -47,9 +47,8 @@ namespace Dk.Zentevia.Tax.SAPro
                 using (var proc = new Process())
                 {
                     proc.StartInfo.FileName = path;
-                    // The log path is passed unquoted, so a path with spaces reaches the viewer as
-                    // several arguments.
-                    proc.StartInfo.Arguments = _mainWindowPresenter.LogFilePath ?? "";
+                    // The log file as Log4NetCommandlineValidatorDecorator names it, quoted as one argument.
+                    proc.StartInfo.Arguments = $"\"{_args[Const.ParamLogpath]}\\{Const.LogFileName}\"";
                     proc.StartInfo.UseShellExecute = true;
                     proc.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
                     proc.Start();

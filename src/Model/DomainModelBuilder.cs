@@ -273,9 +273,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                     var virkSeNr = taxElement.Attribute("CvrNummer")?.Value ?? "";
                     _log.Info("ParseData virksomhed: " + virkSeNr);
                     var skema = Skemas.CreateSkemaFromTemplate(
-                        template: skemaTemplate,
-                        skemaAction: x => Skemas.UpdateSkemaName(x, name => $"{name} {nextId} (SE nr.: {virkSeNr})"),
-                        feltAction: felt => Skemas.UpdateId(felt, nextId, virkSeNr));
+                        skemaTemplate,
+                        x => Skemas.UpdateSkemaName(x, name => $"{name} {nextId} (SE nr.: {virkSeNr})"),
+                        felt => Skemas.UpdateId(felt, nextId, virkSeNr));
 
                     _domainModelService.AddVirksomhedernesRegnskabsoplysninger(skema, taxElement);
                     return skema;

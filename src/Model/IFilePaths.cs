@@ -1,4 +1,3 @@
-using Dk.Zentevia.Tax.Common.SAPro;
 
 namespace Dk.Zentevia.Tax.SAPro.Model
 {

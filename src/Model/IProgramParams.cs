@@ -11,5 +11,6 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         bool Prod { get; }
         string SeNr { get; }
         bool SeNrInCall { get; }
+        string ResultatXmlFilePath { get; }
     }
 }

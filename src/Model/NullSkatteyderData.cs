@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Dk.Zentevia.Tax.SAPro.Data;
-using Dk.Zentevia.Tax.SAPro.Interfaces;
 using Dk.Zentevia.Tax.SAPro.Model.Skemaer;
 
 namespace Dk.Zentevia.Tax.SAPro.Model

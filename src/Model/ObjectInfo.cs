@@ -42,6 +42,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// </summary>
         bool HasSimpleValue { get; }
         /// <summary>
+        /// True if the CLR type is one of the simple types
+        /// </summary>
+        bool IsSimpleType { get; }
+        /// <summary>
         /// CLR propertyinfo name
         /// </summary>
         string Name { get; }

@@ -11,18 +11,6 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
         IR75Db Create();
     }
 
-    internal interface IR75Db {
-
-        IEnumerable<XElement> RapportOplysninger { get; }
-
-
-
-        Tuple<R75Db.SearchResultEnum, String> ValueOrEmpty(IR75Query query);
-        IR75Db WithData(XElement data);
-
-        IR75Db FilteredByEntityId(string uid);
-    }
-
     internal class R75Db : IR75Db {
         private static readonly ILog Log = LogManager.GetLogger("R75Db");
         [Flags]

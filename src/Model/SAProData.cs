@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Dk.Zentevia.Tax.Common;
-using Dk.Zentevia.Tax.SAPro.Model.Conditions;
 using Dk.Zentevia.Tax.SAPro.Model.Felter;
 using Dk.Zentevia.Tax.SAPro.Model.Skemaer;
-using Dk.Zentevia.Tax.SAPro.Utilities;
 
 namespace Dk.Zentevia.Tax.SAPro.Model
 {

@@ -189,7 +189,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             parent._children.Add(baseSkemaVm);
             baseSkemaVm._felter.AddRange(
                 skema.Felter
-                    .Where(isFeltVisible)
+                    .Where(felt => isFeltVisible(felt))
                     .Select(felt => new FeltVm(felt))
             );
         }

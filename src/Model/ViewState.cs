@@ -1,3 +1,6 @@
+using Dk.Zentevia.Tax.SAPro.Model.Felter;
+using Dk.Zentevia.Tax.SAPro.Model.Skemaer;
+
 namespace Dk.Zentevia.Tax.SAPro.Model
 {
     /// <summary>

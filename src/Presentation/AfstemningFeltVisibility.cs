@@ -1,7 +1,7 @@
 namespace Dk.Zentevia.Tax.SAPro.Presentation
 {
    using System.Linq;
-   using DomainDataPresenter;
+   using static DomainDataPresenter;
    using Model.Felter;
    using Model.Skemaer;
 

@@ -29,11 +29,14 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         string Status { get; }
         IPdf CreatePdf();
         void BuildViewModel(ISkatteyderData skatteyderData);
+        SkemaVm Root { get; }
+        ITaxPayerData TaxPayerData { get; }
+        void SetVisibility(ShowVisibility showVisibility);
 
         /// <summary>
         /// Returns two flags together with the fields shown in the list view.
         /// </summary>
-        Tuple<bool, bool, List<Felt>> ResolveFelterForListView(ISkatteyderData skatteyderData, ITaxPayerData taxPayerData, SkemaViewModel skemaViewModel);
+        Tuple<bool, bool, List<Felt>> ResolveFelterForListView(ISkatteyderData skatteyderData, ITaxPayerData taxPayerData, SkemaVm skemaViewModel);
 
         /// <summary>
         /// Files the return for the given CVR/SE number.
@@ -41,15 +44,5 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         Task IndberetAsTask(string cvrSe);
         Task FetchAndMergeSaProDataWithR75DataAsTask(IR75TaskArgs args);
         void SaveTaxPayerXml();
-    }
-
-    /// <summary>
-    /// Arguments for fetching R75 data. LoadFromFile is settable so the caller can switch the
-    /// source.
-    /// </summary>
-    internal interface IR75TaskArgs
-    {
-        bool LoadFromFile { get; set; }
-        string CvrSe { get; }
     }
 }

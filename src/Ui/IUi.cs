@@ -8,5 +8,6 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         void ShowLogView();
         void ShowXmlView();
         void RestartWithOtherPerson();
+        void ShowAfstemningWindowAsDialog(System.Windows.Window owner);
     }
 }

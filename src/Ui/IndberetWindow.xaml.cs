@@ -154,7 +154,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 return;
             }
-            Dispatcher.InvokeAsync(() => WindowUtilities.ActivateWindow(this), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
+            Dispatcher.InvokeAsync(() => Ui.WindowUtilities.ActivateWindow(this), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                     certificateAdapter.ChooseCertificate(x);
                     if (certificateAdapter.ChosenCertificate != null)
                     {
-                        Dispatcher.InvokeAsync(() => WindowUtilities.ActivateWindow(this), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
+                        Dispatcher.InvokeAsync(() => Ui.WindowUtilities.ActivateWindow(this), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
                         return;
                     }
                 }

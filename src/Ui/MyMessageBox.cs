@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows;
 using log4net;
 
-namespace Dk.Zentevia.Tax.SAPro.Ui
+namespace Dk.Zentevia.Tax.SAPro
 {
     /// <summary>
     /// Every message shown is also logged at error level, and the caption carries the assembly

@@ -2,7 +2,7 @@ using System;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
-namespace Dk.Zentevia.Tax.SAPro.Ui
+namespace Dk.Zentevia.Tax.SAPro
 {
     /// <summary>
     /// Writes "Side N af " centred in the footer of each page; the total page count is unknown
@@ -28,7 +28,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             var text = $"Side {pageN} af ";
             var len = _bodyFont.GetCalculatedBaseFont(false).GetWidthPoint(text, _bodyFont.Size);
             var pageSize = document.PageSize;
-            _pdfContentByte.SetRGBColorFill(100, 100, 100);
+            _pdfContentByte.SetRgbColorFill(100, 100, 100);
             _pdfContentByte.BeginText();
             _pdfContentByte.SetFontAndSize(_bodyFont.GetCalculatedBaseFont(false), _bodyFont.Size);
             _pdfContentByte.SetTextMatrix(document.LeftMargin, pageSize.GetBottom(document.BottomMargin));

@@ -39,7 +39,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         private          bool                                _nonNumberEntered;
         private          ProgressBarWindow                   _progressBar;
         private          ISkatteyderData                     _skatteyderData;
-        private          SkemaViewModel                      _selectedSkemaViewModel;
+        private          SkemaVm                             _selectedSkemaViewModel;
         private readonly IUi                                 _ui;
         private readonly IWinMessages                       _winMessages;
 
@@ -63,12 +63,6 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                                                 ViewLogFileContentButton,
                                                 ViewAsXmlButton
                                             };
-
-            // Load sidens placering
-            Top  = Settings.Default.WindowLocation.Y;
-            Left = Settings.Default.WindowLocation.X;
-            Width = Settings.Default.WindowSize.Width;
-            Height = Settings.Default.WindowSize.Height;
 
             // On invalid command-line parameters the window closes and the application shuts down
             // before _info is assigned, so no later code in the constructor may run on that path.
@@ -94,7 +88,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
             ShowHideColums(_settingsAdapter,true,true);
 
-            if (_presenter.SaProData.HasTaxPayerData)
+            if (_presenter.SaProData.SkatteyderData != null)
             {
                 Log.Info(@"xml layout for current tax payer created");
             } 
@@ -127,7 +121,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 if (BuildSkemaViewModel())
                 {
                     Log.Info(@"ParseData: OK");
-                    var root = _skatteyderData.Root;
+                    var root = _presenter.Root;
                     // Selecting the first child raises TreeView_SelectedItemChanged through the
                     // two-way IsSelected binding once DataContext is set, which fills the field
                     // list.
@@ -211,7 +205,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         {
             var responseData = _presenter.Response;
             var webServiceLogDir = Environment.NewLine + Environment.NewLine + @"Sti til logfiler: " +
-                                    _settingsAdapter.WebServiceLogDir;
+                                    _presenter.LogFilePath;
             // The log directory is appended so the user can locate the web service logs when
             // reporting the error.
             var message = responseData.ResultMessage + Properties.Resources.strErrorProvIgenKontaktMI + webServiceLogDir;
@@ -229,7 +223,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 NoCertificateChosenLabel.Content = CertNameOrEmpty();
                 Log.Info("Certifikat fundet: " + NoCertificateChosenLabel.Content);
-                WindowUtilities.ActivateWindow(this);
+                Ui.WindowUtilities.ActivateWindow(this);
             }
 
             try
@@ -378,10 +372,6 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            // Position and size are truncated to whole pixels, e.g. a Left of 120.7 is stored as
-            // 120.
-            Settings.Default.WindowLocation = new Point((int)Left, (int)Top);
-            Settings.Default.WindowSize     = new Size((int)Width, (int)Height);
             _settingsAdapter.CVRSE = CvrSeTextBox.Text;
             _settingsAdapter.Save();
         }
@@ -512,14 +502,14 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             }
         }
 
-        private void ResolveFelterForListView(SkemaViewModel skemaViewModel)
+        private void ResolveFelterForListView(SkemaVm skemaViewModel)
         {
-            var taxPayerData = _presenter.SaProData.TaxPayerData;
+            var taxPayerData = _presenter.TaxPayerData;
 
             // showIndberetPanel controls the amount columns, their check boxes and, inversely, the
             // default/deselect buttons.
             var (showIndberetPanel, viewFeltRubrik, files
-                ) = _presenter.ResolveFelterForListView(saProData: _skatteyderData, 
+                ) = _presenter.ResolveFelterForListView(skatteyderData: _skatteyderData, 
                                                                                  taxPayerData: taxPayerData,
                                                                                  skemaViewModel: skemaViewModel);
 
@@ -629,7 +619,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
         private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            if (!(e.NewValue is SkemaViewModel selectedSkemaViewModel))
+            if (!(e.NewValue is SkemaVm selectedSkemaViewModel))
             {
                 return;
             }
@@ -637,7 +627,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             // When the selected schema has a visible child, the first visible child is shown
             // instead of the schema itself.
             var defaultAndVisibleOnly =
-                selectedSkemaViewModel.Children.FirstOrDefault(x => x.IsVisible == Visibility.Visible);
+                selectedSkemaViewModel.Children.FirstOrDefault();
             _selectedSkemaViewModel = defaultAndVisibleOnly ?? selectedSkemaViewModel;
 
             ResolveFelterForListView(_selectedSkemaViewModel);
@@ -647,7 +637,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                                               RoutedEventArgs e)
         {
             void SelectDefaultInListView(ISkatteyderData skatteyderData,
-                                       SkemaViewModel selectedSkemaViewModel)
+                                       SkemaVm selectedSkemaViewModel)
             {
                 // Single throws if no schema, or more than one, has the selected SaProId.
                 var skema = skatteyderData.AllSkemaer.Single(x => x.SaProId == selectedSkemaViewModel.SaProId);
@@ -674,16 +664,16 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                                             RoutedEventArgs e)
         {
             void DeselectInListView(ISkatteyderData skatteyderData,
-                                    SkemaViewModel selectedSkemaViewModel)
+                                    SkemaVm selectedSkemaViewModel)
             {
                 var skema = skatteyderData.AllSkemaer.Single(x => x.SaProId == selectedSkemaViewModel.SaProId);
                 if (skatteyderData.Selvangivelse.Skemas.Contains(skema))
                 {
-                    skatteyderData.Selvangivelse.DoNotIndberet();
+                    skatteyderData.Selvangivelse.Skemas.SelectMany(x => x.Felter).ToList().ForEach(x => x.Indberet = false);
                 }
                 else
                 {
-                    skema?.DoNotIndberet();
+                    skema?.Felter.ToList().ForEach(x => x.Indberet = false);
                 }
             }
 
@@ -755,15 +745,13 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         private void CreatePdfButton_Click(object sender,
                                  RoutedEventArgs e)
         {
-            // A null check box state counts as false, so zero amounts are left out unless the box
-            // is checked.
-            _presenter.CreatePdf().CreatePdf(NulBeloebCheckBox.IsChecked.GetValueOrDefault());
+            _presenter.CreatePdf().CreatePdf();
         }
 
         private void CanIndberetteClick(object sender,
                                         RoutedEventArgs e)
         {
-            _skatteyderData.SetVisibility(ShowVisibility.OnlySaProData);
+            _presenter.SetVisibility(ShowVisibility.OnlySaProData);
             // Refresh is needed because visibility is changed in the data and the tree items are
             // re-read only on refresh.
             SkemaTreeView.Items.Refresh();
@@ -772,7 +760,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         private void All_Click(object sender,
                                       RoutedEventArgs e)
         {
-            _skatteyderData.SetVisibility(ShowVisibility.All);
+            _presenter.SetVisibility(ShowVisibility.All);
             SkemaTreeView.Items.Refresh();
         }
 

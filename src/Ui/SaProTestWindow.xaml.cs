@@ -208,7 +208,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			};
 
 			// Anything other than OK, including cancel, leaves the selected file unchanged.
-			if (dlg.ShowDialog() != DialogResult.OK) return;
+			if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
 			_mainXmlPresenter.SetSelectedFilePath(dlg.FileName);
 		}

@@ -36,6 +36,13 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			_saProApp.RestartWithOtherPerson();
 		}
 
+		public void ShowAfstemningWindowAsDialog(Window owner)
+		{
+			var window = _saProApp.GetInstance<AfstemningWindow>();
+			window.Owner = owner;
+			window.ShowDialog();
+		}
+
 		public void ShowHelp()
 		{
 			var command = _commandFactory.CreateHelpCommand();

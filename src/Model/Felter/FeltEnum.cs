@@ -9,6 +9,8 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Felter
     internal enum FeltEnum
     {
         Unknown = 0x00,
+        /// <summary>No filter chosen: the value of a new FeltEnumSelection.</summary>
+        NoFilter = Unknown,
         InSaProLayout = 0x01,
         InSkatNovaXml = 0x02,
         InSaProWebservice = 0x04,

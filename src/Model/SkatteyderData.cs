@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dk.Zentevia.Tax.Common.Enumerable;
+using System.Xml.Linq;
+using Dk.Zentevia.Tax.SAPro.Model.Felter;
 using Dk.Zentevia.Tax.SAPro.Model.Skemaer;
+using Dk.Zentevia.Tax.SAPro.Properties;
 
 namespace Dk.Zentevia.Tax.SAPro.Model
 {
@@ -11,8 +13,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
     /// <summary>
     /// Holds the Selvangivelse and the attached skemaer of one return, each kind in its own list.
     /// </summary>
-    internal class R75Data : ISkatData
+    internal class SkatteyderData : ISkatteyderData
     {
+        /// <summary>The id of the root of the view model tree.</summary>
+        public static readonly Guid RootGuid = Guid.NewGuid();
+
         private readonly List<Virksomhed> _virksomheder;
         private readonly List<Ejendom> _ejendomme;
         private readonly List<Servicefradrag> _servicefradrag;
@@ -22,6 +27,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         private readonly List<UdenlandskVirksomhed> _udenlandskVirksomhed;
         private readonly List<EjendomBeliggendeIUdlandet> _ejendommeBeliggendeIUdlandet;
         private readonly List<UdenlandskLoen> _udenlandskLoen;
+        private readonly List<AktieOgInvesteringsbevis> _aktieOgInvesteringsbeviser;
+        private readonly List<RenterOgFormue> _renterOgFormues;
+        public string CPR { get; set; }
+        public string Navn { get; set; }
         public IEnumerable<Virksomhed> Virksomheder => _virksomheder;
         public IEnumerable<Ejendom> Ejendomme => _ejendomme;
         public IEnumerable<Servicefradrag> Servicefradrag => _servicefradrag;
@@ -30,11 +39,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         public IEnumerable<EjendomBeliggendeIUdlandet> EjendommeBeliggendeIUdlandet => _ejendommeBeliggendeIUdlandet;
         public IEnumerable<UdenlandskIndkomstFradrag> UdenlandskIndkomst => _udenlandskIndkFra;
         public IEnumerable<UdenlandskLoen> UdenlandskLoen => _udenlandskLoen;
+        public IEnumerable<AktieOgInvesteringsbevis> AktieOgInvesteringsbeviser => _aktieOgInvesteringsbeviser;
+        public IEnumerable<RenterOgFormue> RenterOgFormues => _renterOgFormues;
         /// <summary>
-        /// Selvangivelse always comes first and the lists follow in a fixed order; each lists keep
-        /// their add order. Duplicates are not removed.
+        /// The Selvangivelse's skemaer always come first and the lists follow in a fixed order;
+        /// each list keeps its add order. Duplicates are not removed.
         /// </summary>
-        public IEnumerable<Skema> AllSkemaer => Selvangivelse.AsEnumerable().Cast<Skema>().Concat(
+        public IEnumerable<ISkema> AllSkemaer => Selvangivelse.Skemas.Cast<ISkema>().Concat(
             _virksomheder).Concat(
             _ejendomme).Concat(
             _servicefradrag).Concat(
@@ -43,7 +54,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             _udenlandskIndkFra).Concat(
             _udenlandskVirksomhed).Concat(
             _ejendommeBeliggendeIUdlandet).Concat(
-            _udenlandskLoen);
+            _udenlandskLoen).Concat(
+            _aktieOgInvesteringsbeviser).Concat(
+            _renterOgFormues);
 
         public Selvangivelse Selvangivelse { get; }
 
@@ -51,7 +64,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// Only this constructor sets the lists; the protected one leaves them null, so Add methods
         /// and AllSkemaer throw on an instance built with it.
         /// </summary>
-        public R75Data(Selvangivelse selvangivelse) : this()
+        public SkatteyderData(Selvangivelse selvangivelse) : this()
         {
             Selvangivelse = selvangivelse ?? throw new ArgumentNullException(nameof(selvangivelse));
 
@@ -64,13 +77,15 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             _udenlandskVirksomhed = new List<UdenlandskVirksomhed>();
             _ejendommeBeliggendeIUdlandet = new List<EjendomBeliggendeIUdlandet>();
             _udenlandskLoen = new List<UdenlandskLoen>();
+            _aktieOgInvesteringsbeviser = new List<AktieOgInvesteringsbevis>();
+            _renterOgFormues = new List<RenterOgFormue>();
         }
 
         /// <summary>
         /// For derived types only; whoever uses it must set up the state, since no list exists
         /// after it.
         /// </summary>
-        protected R75Data()
+        protected SkatteyderData()
         {
 
         }
@@ -127,6 +142,55 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         {
             CheckSkemaBeforeAdd(loen);
             _udenlandskLoen.Add(loen);
+        }
+
+        public void AddAktieOgInvesteringsbevis(AktieOgInvesteringsbevis aktieOgInvesteringsbevis)
+        {
+            CheckSkemaBeforeAdd(aktieOgInvesteringsbevis);
+            _aktieOgInvesteringsbeviser.Add(aktieOgInvesteringsbevis);
+        }
+
+        public void AddRenterOgFormue(RenterOgFormue renterOgFormue)
+        {
+            CheckSkemaBeforeAdd(renterOgFormue);
+            _renterOgFormues.Add(renterOgFormue);
+        }
+
+        /// <summary>
+        /// Each skema applies its own report rules; the user's choices are set again later.
+        /// </summary>
+        public void SetDefaultIndberet()
+        {
+            AllSkemaer.ToList().ForEach(x => x.ApplyIndberet());
+        }
+
+        /// <summary>
+        /// Skemaer grouped by their SkemaGruppe, groups and skemaer in AllSkemaer order.
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, IEnumerable<ISkema>>> SkemaGrupperWithSkemaer()
+        {
+            return AllSkemaer.GroupBy(x => x.ParentName ?? "").Select(x => new KeyValuePair<string, IEnumerable<ISkema>>(x.Key, x.ToList()));
+        }
+
+        /// <summary>
+        /// Every Servicefradrag and Underholdsbidrag line must carry an amount.
+        /// </summary>
+        public string Valider()
+        {
+            var linjer = _servicefradrag.Cast<ISkema>().Concat(_underholdsbidrag);
+            return linjer.Any(x => !x.Felter.Any(f => f.OioType == OioTypeEnum.Belob && !FeltRules.IsEmpty(f)))
+                ? Resources.strErrorServicefradragUnderholdsbidrag
+                : "";
+        }
+
+        public string Warning()
+        {
+            return "";
+        }
+
+        public XElement AsXml()
+        {
+            return new XElement(nameof(SkatteyderData), new XAttribute(Const.ParamCpr, CPR ?? ""), AllSkemaer.Select(x => x.AsXml()));
         }
 
         /// <summary>

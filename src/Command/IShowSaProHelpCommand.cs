@@ -1,0 +1,9 @@
+namespace Dk.Zentevia.Tax.SAPro.Command
+{
+    /// <summary>
+    /// Opens the help document.
+    /// </summary>
+    internal interface IShowSaProHelpCommand : ISaProCommand
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+
+namespace Dk.Zentevia.Tax.Common
+{
+    public interface INotifier<T>
+    {
+        void Attach(Action<T> listener);
+        void Detach();
+        void Notify(T change);
+    }
+
+    /// <summary>
+    /// Calls the attached listeners synchronously on the notifying thread; Detach removes them all.
+    /// </summary>
+    public class Notifier<T> : INotifier<T>
+    {
+        private readonly object _lock = new object();
+        private Action<T> _listeners;
+
+        public void Attach(Action<T> listener)
+        {
+            lock (_lock) _listeners += listener;
+        }
+
+        public void Detach()
+        {
+            lock (_lock) _listeners = null;
+        }
+
+        public void Notify(T change)
+        {
+            _listeners?.Invoke(change);
+        }
+    }
+}

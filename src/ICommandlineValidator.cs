@@ -1,0 +1,6 @@
+namespace Dk.Zentevia.Tax.SAPro
+{
+    internal interface ICommandlineValidator : Common.IValidator<ICommandlineArgs>
+    {
+    }
+}

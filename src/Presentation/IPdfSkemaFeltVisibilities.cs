@@ -1,0 +1,15 @@
+namespace Dk.Zentevia.Tax.SAPro.Presentation
+{
+    /// <summary>
+    /// The filters of the overview PDF, one per section, all built on the base filter.
+    /// </summary>
+    internal interface IBasePdSkemaFeltVisibility : ISkemaFeltVisibility { }
+
+    internal interface IKanIkkeIndberettesSkemaFeltVisibility : ISkemaFeltVisibility { }
+
+    internal interface IKanIndberettesFravalgtSkemaFeltVisibility : ISkemaFeltVisibility { }
+
+    internal interface IKanIndberettesTilvalgtSkemaFeltVisibility : ISkemaFeltVisibility { }
+
+    internal interface IFeltLaastSkemaFeltVisibility : ISkemaFeltVisibility { }
+}

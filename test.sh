@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Installs what the build and the tests need and is missing (Mono for the net48 tests, openssl for
+# the test certificates), builds, and runs the tests under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+need=""
+command -v mono >/dev/null || need="mono-complete ca-certificates-mono"
+command -v openssl >/dev/null || need="$need openssl"
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need
+fi
+export MONO_IOMAP=all
+dotnet build SAPro.sln
+dotnet test tests/SAPro.Tests/SAPro.Tests.csproj --no-build
