@@ -86,11 +86,16 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         }
 
         /// <summary>
-        /// Without a chosen certificate the one named by -certificate is taken (the picker opens
-        /// when there is none). A request that cannot be read ends as an Error, not a Response.
+        /// The request must pass PersonXmlParser's check first; it is sent in the serializable form
+        /// the parser gives. Without a chosen certificate the one named by -certificate is taken
+        /// (the picker opens when there is none). A refused or unreadable request ends as an Error,
+        /// not a Response.
         /// </summary>
         public Task IndberetAsTask(string text)
         {
+            _personXmlParser.EvaluateInputXml(text);
+            if (!_personXmlParser.Success) return Fail(_personXmlParser.ErrorMessage);
+
             if (_certificateAdapter.ChosenCertificate == null)
             {
                 if (string.IsNullOrWhiteSpace(_args["certificate"])) _certificateAdapter.ChooseCertificateOrShutDown();
@@ -101,16 +106,21 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
             SetEnabled(false, Const.IndberetterMessage);
             try
             {
-                return _indberetTask.IndberetAsTask(text).ContinueWith(t => AfterIndberet(),
+                return _indberetTask.IndberetAsTask(_personXmlParser.ConvertedXml).ContinueWith(t => AfterIndberet(),
                     TaskContinuationOptions.ExecuteSynchronously);
             }
             catch (Exception e)
             {
-                _isEnabled = true;
-                _status = e.Message;
-                Notify(ChangeIn.Error);
-                return Task.FromResult(false);
+                return Fail(e.Message);
             }
+        }
+
+        private Task Fail(string message)
+        {
+            _isEnabled = true;
+            _status = message;
+            Notify(ChangeIn.Error);
+            return Task.FromResult(false);
         }
 
         public void Indberet(string text)

@@ -24,11 +24,10 @@ namespace System.Activities.Validation
 
     public class ValidationResults
     {
-        public ValidationResults(IEnumerable<ValidationError> results)
+        public ValidationResults(IList<ValidationError> results)
         {
-            var all = results.ToList();
-            Errors = all.Where(x => !x.IsWarning).ToList().AsReadOnly();
-            Warnings = all.Where(x => x.IsWarning).ToList().AsReadOnly();
+            Errors = results.Where(x => !x.IsWarning).ToList().AsReadOnly();
+            Warnings = results.Where(x => x.IsWarning).ToList().AsReadOnly();
         }
 
         public ReadOnlyCollection<ValidationError> Errors { get; }
