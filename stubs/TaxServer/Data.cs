@@ -11,7 +11,8 @@ public class Data
     public Dictionary<(string Se, string Cpr), DateTime> Autorisationer = new();
     public Dictionary<string, (string Rubrik, string Tekst, string Type)> Felter = new();
     public List<(string Cpr, string Aar, string Felt, decimal Beloeb)> Kontrol = new();
-    public Dictionary<string, (string Indeks, string Kvalifikator)> Numre = new();  // element name -> R75 number
+    public Dictionary<string, (string Indeks, string Kvalifikator, string Felt)> Numre = new();  // element name -> R75 number, layout field
+    public List<(string Cpr, string Aar, Post Post)> Poster = new();             // entries known before any submission
 
     public static Data Load(string path)
     {
@@ -25,7 +26,8 @@ public class Data
                 case "Autorisation": data.Autorisationer[(c[1], c[2])] = DateTime.Parse(c[3]); break;
                 case "Felt": data.Felter[c[1]] = (c[2], c[3], c[4]); break;
                 case "Kontrol": data.Kontrol.Add((c[1], c[2], c[3], Check.Decimal(c[4]).Value)); break;
-                case "Nummer": data.Numre[c[1]] = (c[2], c[3]); break;
+                case "Nummer": data.Numre[c[1]] = (c[2], c[3], c.ElementAtOrDefault(4)); break;
+                case "Post": data.Poster.Add((c[1], c[2], new Post(c[3], c[4], c[5], c.Skip(6).Select(v => v.Split('=')).Select(v => new XElement(v[0], v[1])).ToArray()))); break;
                 default: throw new InvalidDataException("Unknown row: " + line);
             }
         }

@@ -59,7 +59,7 @@ public static class KontrolOplysning
             P("RapportOplysningSekvensNummerIdentifikator", i + 1), P("RapportOplysningSekvensNavn", post.Art),
             X("RapportOplysningStrukturListe", post.Vaerdier.Where(v => data.Numre.ContainsKey(v.Name.LocalName)).Select(v =>
             {
-                var (indeks, kvalifikator) = data.Numre[v.Name.LocalName];
+                var (indeks, kvalifikator, felt) = data.Numre[v.Name.LocalName];
                 var name = v.Name.LocalName;
                 var value = name.EndsWith("Beloeb") ? X("BeloebListe", P("RapportOplysningBeloebKvalifikatorKode", kvalifikator), P("RapportOplysningBeloeb", v.Value), P("ValutaKode", "DKK"))
                     : name.EndsWith("Antal") ? X("KvantumListe", X("RapportOplysningKvantumStruktur", P("RapportOplysningKvantumKvalifikatorKode", kvalifikator), P("RapportOplysningKvantumMaal", v.Value), P("RapportOplysningKvantumEnhedKode", "DAG")))
@@ -68,7 +68,8 @@ public static class KontrolOplysning
                     : X("MarkeringListe", X("RapportOplysningMarkeringStruktur", P("RapportOplysningMarkeringKvalifikatorKode", kvalifikator), P("RapportOplysningMarkeringKode", v.Value),
                         P("RapportOplysningMarkeringTekst", name.EndsWith("Indikator") ? $"{name}? {(v.Value is "true" or "1" ? "Ja" : "Nej")}" : v.Value)));
                 return X("RapportOplysningStruktur", P("RapportOplysningNummerIdentifikator", indeks), P("RapportOplysningNavn", name),
-                    X("ReferenceListe", P("RapportOplysningReferenceKvalifikatorKode", "UID"), P("RapportOplysningReferenceTekst", post.SkatId)), value);
+                    X("ReferenceListe", P("RapportOplysningReferenceKvalifikatorKode", "UID"), P("RapportOplysningReferenceTekst", post.SkatId)),
+                    felt == null ? null : X("ReferenceListe", P("RapportOplysningReferenceKvalifikatorKode", "SFE"), P("RapportOplysningReferenceTekst", felt)), value);
             }))));
 
         return X("PersonKontrolOplysningHent_O", new XAttribute(XNamespace.Xmlns + "ps", Ps), svar, X("KontrolOplysningPersonRapport",

@@ -12,6 +12,8 @@ var port = int.Parse(args[0]);
 var certificate = X509CertificateLoader.LoadPkcs12FromFile(args[1], "");
 var data = Data.Load(args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "kontroloplysninger.csv"));
 var store = new Store();
+foreach (var known in data.Poster.GroupBy(p => (p.Cpr, p.Aar)))
+    store.Set(known.Key.Cpr, known.Key.Aar, new Aarsdata(new(), known.Select(p => p.Post).ToList(), DateTime.Now));
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.SetMinimumLevel(LogLevel.Warning);

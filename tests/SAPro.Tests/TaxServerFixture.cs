@@ -1,6 +1,6 @@
 // Test setup for the stand-in tax server (stubs/TaxServer), not the tax authority's service: makes the test
 // certificates (stubs/TaxServer/make-test-certs.sh), builds and starts the stand-in on a free 127.0.0.1 port, puts the
-// client certificate into the current user's "My" store and points SAPro.exe.config's test settings at the stand-in.
+// client certificate into the current user's "MY" store and points SAPro.exe.config's test settings at the stand-in.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -23,6 +23,8 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
     public sealed class TaxServerFixture : IDisposable
     {
         private readonly Process _server;
+        // CertificateAdapter.ChooseCertificate saves the thumbprint in the user's registry; put back what was there.
+        private readonly string _lastUsedCertificate = new Common.Registry.Registry().LastUsedCertificate;
 
         public int Port { get; }
         public X509Certificate2 ClientCertificate { get; }
@@ -49,10 +51,16 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             _server.StandardOutput.ReadToEndAsync();
             _server.StandardError.ReadToEndAsync();
 
-            // Mono's X509Store.Add keeps no private key; its certmgr stores the key where the store finds it.
+            // Mono's X509Store.Add keeps no private key; its certmgr stores the key where any store finds it. The certificate
+            // goes into the store CertificateAdapter opens, new X509Store(StoreLocation.CurrentUser): Mono's "MY", a folder
+            // apart from "My", and one certmgr does not accept.
             Run("certmgr", $"-importKey -c My \"{Path.Combine(certs, "client.pfx")}\"");
-            Run("certmgr", $"-add -c My \"{Path.Combine(certs, "client.crt")}\"");
             ClientCertificate = new X509Certificate2(Path.Combine(certs, "client.crt"));
+            using (var store = new X509Store(StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(ClientCertificate);
+            }
             PointConfigAtServer(new X509Certificate2(Path.Combine(certs, "server.crt")));
         }
 
@@ -117,7 +125,10 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             if (!_server.HasExited) _server.Kill();
             _server.WaitForExit();
             if (ClientCertificate == null) return;
-            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Zentevia\SAPro"))
+                if (_lastUsedCertificate == null) key.DeleteValue("LastUsedCertificate", false);
+                else key.SetValue("LastUsedCertificate", _lastUsedCertificate);
+            using (var store = new X509Store(StoreLocation.CurrentUser))
             {
                 store.Open(OpenFlags.ReadWrite);
                 store.Remove(ClientCertificate);

@@ -17,11 +17,10 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
     /// </summary>
     internal static class TestContainer
     {
-        public static Container MainWindow(TestSaProApp app, string[] args, Action<Container> before = null)
+        public static Container MainWindow(TestSaProApp app, string[] args)
         {
             var container = new CommonContainerBuilder(new BaseContainerBuilder(app, args), app).Build();
             app.Container = container;
-            before?.Invoke(container);
 
             container.RegisterSingleton<ITemplateData, TemplateData>();
             container.RegisterSingleton<INovaXml, NovaXml>();

@@ -1,0 +1,153 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using Dk.Zentevia.Tax.SAPro.Command;
+using Dk.Zentevia.Tax.SAPro.Model;
+using Dk.Zentevia.Tax.SAPro.Presentation;
+using Dk.Zentevia.Tax.SAPro.Presentation.Pdf;
+using SimpleInjector;
+using Xunit;
+
+namespace Dk.Zentevia.Tax.SAPro.Tests
+{
+    /// <summary>Tests that change the user's registry, certificate store or the program folder run alone.</summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class MachineStateCollection
+    {
+        public const string Name = "MachineState";
+    }
+
+    /// <summary>
+    /// J5 (certificate), J8/J9 (the overview PDF's sections), J13 (other person), J18 (null files): what the
+    /// windows start, beneath the windows.
+    /// </summary>
+    [Collection(MachineStateCollection.Name)]
+    public sealed class CommandTests : IDisposable
+    {
+        private const string RegistryKey = @"Software\Zentevia\SAPro";
+        private readonly TestRun _run = new TestRun();
+        private readonly string _lastUsedCertificate = new Common.Registry.Registry().LastUsedCertificate;
+
+        public void Dispose()
+        {
+            _run.Dispose();
+            if (_lastUsedCertificate == null) Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(RegistryKey, false);
+            else new Common.Registry.Registry().LastUsedCertificate = _lastUsedCertificate;
+        }
+
+        private Container Compose() => TestContainer.MainWindow(new TestSaProApp(), _run.Args());
+
+        private string LastUsedCertificateAtNextStart() =>
+            new BaseContainerBuilder(new TestSaProApp(), _run.Args()).Build().GetInstance<ISettingsAdapter>().LastUsedCertificate;
+
+        [Fact]
+        public void CertificateChosenByThumbprintIsKeptAndComesBackFromTheRegistryAtTheNextStart()
+        {
+            var file = Path.Combine(_run.Folder, "j5.crt");
+            using (var openssl = Process.Start(new ProcessStartInfo("openssl",
+                       $"req -x509 -newkey rsa:2048 -nodes -keyout \"{file}.key\" -out \"{file}\" -subj /CN=SAPro-J5-test -days 1") { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                openssl.StandardError.ReadToEnd();
+                openssl.WaitForExit();
+            }
+            var certificate = new X509Certificate2(file);
+            // The store CertificateAdapter opens (X509Store(StoreLocation.CurrentUser), "MY").
+            using (var store = new X509Store(StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(certificate);
+                try
+                {
+                    var adapter = Compose().GetInstance<ICertificateAdapter>();
+                    adapter.ChooseCertificate(certificate.Thumbprint);
+
+                    Assert.Equal(certificate.Thumbprint, adapter.ChosenCertificate?.Thumbprint);
+                    Assert.Equal(certificate.Thumbprint, LastUsedCertificateAtNextStart());
+                }
+                finally
+                {
+                    store.Remove(certificate);
+                }
+            }
+        }
+
+        [Fact]
+        public void ThumbprintNotInTheStoreIsClearedBeforeTheUserIsAskedToChoose()
+        {
+            var container = Compose();
+            container.GetInstance<ISettingsAdapter>().LastUsedCertificate = "00112233445566778899AABBCCDDEEFF00112233";
+            var adapter = container.GetInstance<ICertificateAdapter>();
+
+            // The choice then falls to X509Certificate2UI's dialog, which only Windows has.
+            Assert.Throws<NotImplementedException>(() => adapter.ChooseCertificate("00112233445566778899AABBCCDDEEFF00112233"));
+            Assert.Null(adapter.ChosenCertificate);
+            Assert.Equal("", LastUsedCertificateAtNextStart());
+        }
+
+        [Fact]
+        public void RewriteForTheOtherPersonMakesTheSameCommandLineOpenTheOtherPerson()
+        {
+            // What CommandFactory.CreateRewriteResultatXmlForOtherPersonCommand hands out.
+            Compose().GetInstance<IRewriteResultatXmlForOtherPersonCommand>().Execute();
+
+            var container = Compose();
+            var args = container.GetInstance<ICommandlineArgs>();
+            Assert.Equal(("2", "0202721234", "0101701234"), (args["person"], args["cpr"], args["other_cpr"]));
+            // Felt204_2 of the data.
+            Assert.Equal("280.000", container.GetInstance<ISaProData>().SkatteyderData.AllSkemaer
+                .SelectMany(x => x.Felter).Single(x => x.FeltNummer == "204").Rettet);
+        }
+
+        [Fact]
+        public void CleanupRemovesTheStrayNullFilesFromTheProgramFolderAndLeavesOthers()
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            var stray = new[] { "(null)", "(null).1" }.Select(x => Path.Combine(folder, x)).ToArray();
+            var other = Path.Combine(folder, "log(null).txt");
+            foreach (var file in stray.Append(other)) File.WriteAllText(file, "");
+            try
+            {
+                Compose().GetInstance<ICleanupPeskyNullFilesCommand>().Execute();
+
+                Assert.All(stray, x => Assert.False(File.Exists(x), x));
+                Assert.True(File.Exists(other));
+            }
+            finally
+            {
+                File.Delete(other);
+            }
+        }
+
+        [Fact]
+        public void OverviewPdfSectionsHoldTheChosenNotChosenFeltlaastAndNotReportableFields()
+        {
+            // 436 is feltlåst (resource strFeltlaastefelter); a section shows it only with a value.
+            File.WriteAllText(_run.DataFile, File.ReadAllText(_run.DataFile)
+                .Replace("<FIELD name=\"1:Felt204_2\"", "<FIELD name=\"1:Felt436_1\" value=\"5000\"/><FIELD name=\"1:Felt204_2\""));
+            var container = Compose();
+            var data = container.GetInstance<ISaProData>().SkatteyderData;
+            var resolver = container.GetInstance<ISkemaFeltFilterResolver>();
+
+            // As Pdf.PrintRapportType walks them.
+            string[] Section(RapportType rapportType)
+            {
+                var filter = resolver.FilterFor(rapportType);
+                return data.SkemaGrupperWithSkemaer().SelectMany(x => x.Value).Where(filter.IsSkemaVisible)
+                    .SelectMany(x => x.Felter).Where(filter.IsFeltVisible).Select(x => x.FeltNummer).ToArray();
+            }
+
+            Assert.Equal(new[]
+            {
+                "204", "210", "211", "219", "415", "420", "421", "E1", "EjendomUidNova", "711", "ULHandling", "ULUUIDNova",
+                "ULUUIDSkat", "ULLoenType", "UL401", "UL403K", "UL403L", "ULLoen", "ULDage"
+            }, Section(RapportType.KanIndberettesTilvalgt));
+            // Løntype A: the airline code is not chosen.
+            Assert.Equal(new[] { "UL404E" }, Section(RapportType.KanIndberettesFravalgt));
+            Assert.Equal(new[] { "436" }, Section(RapportType.FeltLaast));
+            // NoSAProReporting 1.
+            Assert.Equal(new[] { "422" }, Section(RapportType.KanIkkeIndberettes));
+        }
+    }
+}
