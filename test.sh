@@ -12,4 +12,8 @@ if [ -n "$need" ]; then
 fi
 export MONO_IOMAP=all
 dotnet build SAPro.sln
-dotnet test tests/SAPro.Tests/SAPro.Tests.csproj --no-build
+log=$(mktemp)
+trap 'rm -f "$log"' EXIT
+dotnet test tests/SAPro.Tests/SAPro.Tests.csproj --no-build | tee "$log"
+# The summary in the plain form CI reads: "N passed, N failed".
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\),.*/\2 passed, \1 failed/p' "$log" | tail -1
