@@ -2,7 +2,7 @@ using System.Activities.Validation;
 
 namespace Dk.Zentevia.Tax.Common
 {
-    public interface IValidator<in T>
+    public interface IValidator<T>
     {
         ValidationResults Validate(T instance);
     }

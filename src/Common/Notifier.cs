@@ -14,17 +14,16 @@ namespace Dk.Zentevia.Tax.Common
     /// </summary>
     public class Notifier<T> : INotifier<T>
     {
-        private readonly object _lock = new object();
         private Action<T> _listeners;
 
         public void Attach(Action<T> listener)
         {
-            lock (_lock) _listeners += listener;
+            _listeners += listener;
         }
 
         public void Detach()
         {
-            lock (_lock) _listeners = null;
+            _listeners = null;
         }
 
         public void Notify(T change)

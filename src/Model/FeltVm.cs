@@ -14,8 +14,6 @@ namespace Dk.Zentevia.Tax.SAPro.Model
     {
         private readonly Felt _felt;
         private bool _indberet;
-        private bool _isEditing;
-        private Brush _backgroundBrush;
 
         public FeltVm(Felt felt)
         {
@@ -70,25 +68,8 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             }
         }
 
-        public bool IsEditing
-        {
-            get { return _isEditing; }
-            set
-            {
-                _isEditing = value;
-                OnPropertyChanged(nameof(IsEditing));
-            }
-        }
-
-        public Brush BackgroundBrush
-        {
-            get { return _backgroundBrush; }
-            set
-            {
-                _backgroundBrush = value;
-                OnPropertyChanged(nameof(BackgroundBrush));
-            }
-        }
+        public bool IsEditing { get; set; }
+        public Brush BackgroundBrush { get; set; }
 
         public void SetIndberetAccordingToUserSelection()
         {

@@ -76,7 +76,6 @@ namespace Dk.Zentevia.Tax.Webservice.PersonKontrolOplysningHent
     [XmlType(Namespace = OioXmlNs.PersonSkatWs)]
     public class HovedOplysningerSvarType
     {
-        public string TransaktionIdentifikator { get; set; }
         public DateTime TransaktionTid { get; set; }
         [XmlArrayItem("FejlStruktur", typeof(FejlStrukturType))]
         public object[] SvarStruktur { get; set; }
@@ -136,7 +135,6 @@ namespace Dk.Zentevia.Tax.Webservice.PersonKontrolOplysningHent
     public class RapportOplysningIdentifikationStrukturType
     {
         public string RapportOplysningIdentifikationKvalifikatorKode { get; set; }
-        public string Identifikator { get; set; }
     }
 
     [XmlType(Namespace = OioXmlNs.PersonSkat)]
@@ -168,7 +166,6 @@ namespace Dk.Zentevia.Tax.Webservice.PersonKontrolOplysningHent
     {
         public string RapportOplysningKvantumKvalifikatorKode { get; set; }
         public string RapportOplysningKvantumMaal { get; set; }
-        public string RapportOplysningKvantumEnhedKode { get; set; }
     }
 
     [XmlType(Namespace = OioXmlNs.PersonSkat)]

@@ -235,8 +235,6 @@ namespace Dk.Zentevia.Tax.Webservice.PersonSelvangivelseOpret
     [XmlType(Namespace = OioXmlNs.SelvangivelseWs)]
     public class HovedOplysningerSvarType
     {
-        public string TransaktionIdentifikator { get; set; }
-        public DateTime TransaktionTid { get; set; }
         public string ServiceIdentifikator { get; set; }
         [XmlArrayItem("FejlStruktur", typeof(FejlStrukturType))]
         [XmlArrayItem("AdvisStruktur", typeof(AdvisStrukturType))]

@@ -1,22 +1,26 @@
 using System;
-using System.Xml.Linq;
 
 namespace Dk.Zentevia.Tax.SAPro.Model.Felter
 {
     /// <summary>
-    /// A field with its layout element, bound to the property of the web service type it fills
-    /// (and that property's ...Specified flag, if any).
+    /// A field bound to the property of the web service type it fills (and that property's
+    /// ...Specified flag, if any).
     /// </summary>
-    internal class CompoundFeltInfo : FeltWithXElement, ICompoundFeltInfo
+    internal class CompoundFeltInfo : ICompoundFeltInfo
     {
         private readonly IOioTypeConverter _converter;
         private IObjectInfo _specified;
 
-        public CompoundFeltInfo(Felt felt, IOioTypeConverter converter) : base(felt, XElement.Parse(felt.Xml))
+        public CompoundFeltInfo(Felt felt, IOioTypeConverter converter)
         {
+            Felt = felt ?? throw new ArgumentNullException(nameof(felt));
             _converter = converter ?? throw new ArgumentNullException(nameof(converter));
         }
 
+        public Felt Felt { get; }
+        public string OioNavn => Felt.OioNavn;
+        public string Rettet => Felt.Rettet;
+        public string NovaId => Felt.NovaId;
         public FeltStatusEnum FeltStatusEnum { get; private set; }
         public IObjectInfo ObjectInfo { get; private set; }
         public string DebugInfo => $"{OioNavn}={Rettet}, {ObjectInfo?.Path}, {FeltStatusEnum}";

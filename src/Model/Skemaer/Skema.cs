@@ -72,6 +72,6 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
         protected void SetEditInDataXmlAndHideMainFelt(string mainFelt, string laasCheck, params string[] dependentFeltIds) => Service.SetEditInDataXmlAndHideMainFelt(mainFelt, laasCheck, dependentFeltIds);
         protected void SetEditInDataXmlAndShowMainFelt(string mainFelt, string laasCheck, params string[] dependentFeltIds) => Service.SetEditInDataXmlAndShowMainFelt(mainFelt, laasCheck, dependentFeltIds);
         protected void SetIkkeRelevant() => Service.SetIkkeRelevant();
-        public bool NogetAtIndberette() => Service.NogetAtIndberette();
+        protected bool NogetAtIndberette() => Service.NogetAtIndberette();
     }
 }
