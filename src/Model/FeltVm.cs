@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Media;
 using Dk.Zentevia.Tax.SAPro.Model.Felter;
 
@@ -80,6 +81,15 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         {
             _indberet = _felt.Indberet;
             OnPropertyChanged(nameof(Indberet));
+        }
+
+        /// <summary>
+        /// The field as a row reads it: number (or rubrik), text and Nova value.
+        /// </summary>
+        public override string ToString()
+        {
+            var nummer = string.IsNullOrEmpty(VisibleFeltNummer) ? RubrikNummer : VisibleFeltNummer;
+            return string.Join(" ", new[] { nummer, Tekst, Rettet }.Where(part => !string.IsNullOrEmpty(part)));
         }
 
         private void OnPropertyChanged(string propertyName)

@@ -100,6 +100,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public override string ToString()
+        {
+            return Name;
+        }
+
         internal static SkemaVm BuildViewModel(
             ISkatData skatteyderData,
             ISkemaFeltVisibility query

@@ -40,7 +40,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             // Runs after InitializeComponent because it reads named controls. Both column
             // checkboxes start unchecked, so both amount columns start at width 0.
             InvokeShowHideColumnsClick(null, null);
-            _ = _presenter.IsOtherPersonPresent;
+            ChangeActivePersonButton.Visibility = _presenter.IsOtherPersonPresent ? Visibility.Visible : Visibility.Collapsed;
 
             Top = _presenter.Top;
             Left = _presenter.Left;

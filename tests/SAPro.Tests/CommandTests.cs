@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using Dk.Zentevia.Tax.Common.Io;
 using Dk.Zentevia.Tax.SAPro.Command;
 using Dk.Zentevia.Tax.SAPro.Model;
 using Dk.Zentevia.Tax.SAPro.Presentation;
@@ -20,7 +23,7 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
     }
 
     /// <summary>
-    /// J5 (certificate), J8/J9 (the overview PDF's sections), J13 (other person), J18 (null files): what the
+    /// J5 (certificate), J8/J9 (the overview PDF's sections), J13 (other person), J16 (Vis XML), J18 (null files): what the
     /// windows start, beneath the windows.
     /// </summary>
     [Collection(MachineStateCollection.Name)]
@@ -98,6 +101,57 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             // Felt204_2 of the data.
             Assert.Equal("280.000", container.GetInstance<ISaProData>().SkatteyderData.AllSkemaer
                 .SelectMany(x => x.Felter).Single(x => x.FeltNummer == "204").Rettet);
+        }
+
+        [Fact]
+        public void VisXmlStartsTheXmlWindowOnTheCommandLineItBuilds()
+        {
+            // What CommandFactory.CreateXmlViewCommand makes (CommandFactory itself takes WPF's IWinMessages), split as the
+            // started SAPro.exe gets it.
+            var main = Compose();
+            var commandLine = new XmlViewCommand(main.GetInstance<ICommandlineArgs>(), main.GetInstance<IFileSystem>()).BuildCommandLineArgs();
+            var args = SplitAsWindowsDoes(commandLine);
+
+            // As Program.BuildContainerOrNull judges it: the base container, the chain's errors ignored for testrequest.
+            using (var container = new BaseContainerBuilder(new TestSaProApp(), args).Build())
+            {
+                container.Verify();
+                var commandlineArgs = container.GetInstance<ICommandlineArgs>();
+                Assert.Equal(Const.TrueLowered, commandlineArgs["testrequest"]);
+                container.GetInstance<ICommandlineValidator>().Validate(commandlineArgs);
+            }
+            var presenter = TestContainer.XmlWindow(new TestSaProApp(), args);
+
+            Assert.False(presenter.IsClosed, presenter.Status);
+            Assert.Equal("", presenter.Status);
+        }
+
+        /// <summary>The Windows rules for a command line: white space parts, quotes group, 2n backslashes and a quote are n and a group mark.</summary>
+        private static string[] SplitAsWindowsDoes(string commandLine)
+        {
+            var args = new List<string>();
+            var current = new StringBuilder();
+            bool quoted = false, started = false;
+            for (var i = 0; i < commandLine.Length; i++)
+            {
+                var backslashes = 0;
+                while (i < commandLine.Length && commandLine[i] == '\\') { backslashes++; i++; }
+                var ch = i < commandLine.Length ? commandLine[i] : ' ';
+                current.Append('\\', ch == '"' ? backslashes / 2 : backslashes);
+                if (ch == '"' && backslashes % 2 == 1) current.Append('"');
+                else if (ch == '"') quoted = !quoted;
+                else if (char.IsWhiteSpace(ch) && !quoted)
+                {
+                    if (started || backslashes > 0) args.Add(current.ToString());
+                    current.Clear();
+                    started = false;
+                    continue;
+                }
+                else current.Append(ch);
+                started = true;
+            }
+            if (started) args.Add(current.ToString());
+            return args.ToArray();
         }
 
         [Fact]

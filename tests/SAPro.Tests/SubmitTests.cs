@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Dk.Zentevia.Tax.Common;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Model;
 using Dk.Zentevia.Tax.SAPro.Presentation;
@@ -99,29 +98,8 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             Assert.Empty(LogFiles("*" + IndberetterPersisterDecorator.RequestFileName));
         }
 
-        /// <summary>The XML window's container as ContainerBuilder.RegisterContainersForXmlWindow composes it, less the window and IWinMessages.</summary>
-        private IMainXmlPresenter XmlWindow()
-        {
-            var app = new TestSaProApp();
-            var container = new CommonContainerBuilder(new BaseContainerBuilder(app, new[]
-                { "-production", "false", "-logpath", _run.LogPath, "-testrequest", "true", "-certificate", _server.ClientCertificate.Thumbprint }), app).Build();
-            app.Container = container;
-            container.Register<IValidator<ICommandlineArgs>, TestCommandlineValidator>();
-            container.Register<IRequestDataFactory, RequestDataFromXmlFactory>();
-            container.Register<IOpretServicePortTypeClientFactory, OpretServicePortTypeClientFactory>();
-            container.Register<IIndberetFactory, IndberetFactory>();
-            container.Register<IResponseToNovaConverter, ResponseToNovaConverterForXmlView>();
-            container.Register<IPersonXmlParser, PersonXmlParser>();
-            container.Register<IPersonXmlConverter, PersonXmlConverter>();
-            container.Register<ISimpleXmlValidator, SimpleXmlValidator>();
-            container.Register<IIndberetter, Indberetter>();
-            container.Register<IIndberetTask, IndberetTask>();
-            container.RegisterDecorator<IIndberetter, IndberetterPersisterDecorator>();
-            container.RegisterDecorator<IIndberetter, IndberetterErrorHandlerDecorator>();
-            container.Register<IMainXmlPresenter, MainXmlPresenter>();
-            container.Register<INotifier<MainXmlPresenter.ChangeIn>, Notifier<MainXmlPresenter.ChangeIn>>();
-            return container.GetInstance<IMainXmlPresenter>();
-        }
+        private IMainXmlPresenter XmlWindow() => TestContainer.XmlWindow(new TestSaProApp(), new[]
+            { "-production", "false", "-logpath", _run.LogPath, "-testrequest", "true", "-certificate", _server.ClientCertificate.Thumbprint });
 
         /// <summary>A request in the form the persister writes (PersonSelvangivelseOpret_requesttoload.xml) for the XML window to load.</summary>
         private static string HandMadeRequest(string feltNummerElement) => string.Join(Environment.NewLine,

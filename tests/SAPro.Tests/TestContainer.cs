@@ -1,4 +1,5 @@
 using System;
+using Dk.Zentevia.Tax.Common;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Command;
 using Dk.Zentevia.Tax.SAPro.Io;
@@ -81,6 +82,28 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             container.Register<IFeltLaastSkemaFeltVisibility, FeltLaastSkemaFeltVisibility>();
             container.Register<IViewState, ViewState>();
             return container;
+        }
+
+        /// <summary>The XML window's container as ContainerBuilder.RegisterContainersForXmlWindow composes it, less the window and IWinMessages.</summary>
+        public static IMainXmlPresenter XmlWindow(TestSaProApp app, string[] args)
+        {
+            var container = new CommonContainerBuilder(new BaseContainerBuilder(app, args), app).Build();
+            app.Container = container;
+            container.Register<IValidator<ICommandlineArgs>, TestCommandlineValidator>();
+            container.Register<IRequestDataFactory, RequestDataFromXmlFactory>();
+            container.Register<IOpretServicePortTypeClientFactory, OpretServicePortTypeClientFactory>();
+            container.Register<IIndberetFactory, IndberetFactory>();
+            container.Register<IResponseToNovaConverter, ResponseToNovaConverterForXmlView>();
+            container.Register<IPersonXmlParser, PersonXmlParser>();
+            container.Register<IPersonXmlConverter, PersonXmlConverter>();
+            container.Register<ISimpleXmlValidator, SimpleXmlValidator>();
+            container.Register<IIndberetter, Indberetter>();
+            container.Register<IIndberetTask, IndberetTask>();
+            container.RegisterDecorator<IIndberetter, IndberetterPersisterDecorator>();
+            container.RegisterDecorator<IIndberetter, IndberetterErrorHandlerDecorator>();
+            container.Register<IMainXmlPresenter, MainXmlPresenter>();
+            container.Register<INotifier<MainXmlPresenter.ChangeIn>, Notifier<MainXmlPresenter.ChangeIn>>();
+            return container.GetInstance<IMainXmlPresenter>();
         }
     }
 }
