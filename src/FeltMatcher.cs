@@ -25,9 +25,9 @@ namespace Dk.Zentevia.Tax.SAPro
         /// </summary>
         internal static IEnumerable<KeyValuePair<Felt, XElement>> DoResolveMatchingElements(IEnumerable<Felt> felter, IEnumerable<XElement> skemaFelts)
         {
-            // Sorted with the same ordinal comparison FeltComparer uses, because BinarySearch
-            // below only gives correct results on a list ordered by its own comparer.
-            var lookup = felter.OrderBy(x => x.FeltNummer).ToList();
+            // Sorted with FeltComparer itself, because BinarySearch below only gives correct
+            // results on a list ordered by its own comparer.
+            var lookup = felter.OrderBy(x => x, Comparer).ToList();
             foreach (var skemaFelt in skemaFelts)
             {
                 // An Id element that is present but empty gives an empty string, not null, so it

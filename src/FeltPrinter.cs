@@ -130,7 +130,6 @@ namespace Dk.Zentevia.Tax.SAPro
             void AddSkemaTable(ISkema skema, IEnumerable<IFelt> skemaFelter, IDocListener pdfDocument, PdfWriter pdfWriter)
             {
                 var paragraph = new Paragraph(skema.Name ?? "", _h3Font);
-                pdfDocument.Add(paragraph);
 
                 var table = new PdfPTable(ColumnHeadersWithRelativeWidths.Count) { WidthPercentage = 100 };
                 var relativeWidths = ColumnHeadersWithRelativeWidths.Values.ToArray();
@@ -168,6 +167,7 @@ namespace Dk.Zentevia.Tax.SAPro
                     pdfDocument.NewPage();
                 }
 
+                pdfDocument.Add(paragraph);
                 table.SpacingBefore = TableSpacingBefore;
                 table.SpacingAfter = TableSpacingAfter;
                 pdfDocument.Add(table);

@@ -86,9 +86,9 @@ namespace Dk.Zentevia.Tax.SAPro
         {
             get
             {
-                // Parses with the current thread culture, so the decimal separator follows the
-                // machine settings; text that does not parse, or null, reads as 0.
-                return !decimal.TryParse(_felt.Rettet, out var value) ? 0 : value;
+                // Parses as Danish, as the values are written; text that does not parse, or null,
+                // reads as 0.
+                return !decimal.TryParse(_felt.Rettet, NumberStyles.Number, DanishCultureInfo, out var value) ? 0 : value;
             }
         }
 

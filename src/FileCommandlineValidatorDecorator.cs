@@ -12,10 +12,6 @@ namespace Dk.Zentevia.Tax.SAPro
     {
         private readonly ICommandlineArgs _args;
         private readonly ICommandlineValidator _decoratee;
-        /// <summary>
-        /// Errors accumulate on the instance, so a second Validate call on the same object returns
-        /// the first call's entries again.
-        /// </summary>
         private readonly List<ValidationError> _errorsAndWarnings;
         private readonly IFileSystem _fileSystem;
 
@@ -31,6 +27,7 @@ namespace Dk.Zentevia.Tax.SAPro
         public ValidationResults Validate(ICommandlineArgs args)
         {
             var results = _decoratee.Validate(args);
+            _errorsAndWarnings.Clear();
             _errorsAndWarnings.AddRange(results.Errors.Concat(results.Warnings));
 
             // Both the layout and the data parameter must name existing files.

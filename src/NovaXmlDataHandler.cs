@@ -50,6 +50,7 @@ namespace Dk.Zentevia.Tax.SAPro
             {
                 Log.Error("could not initialize xml data");
                 Log.Error(ex);
+                throw;
             }
         }
 

@@ -61,6 +61,7 @@ namespace Dk.Zentevia.Tax.SAPro
         public void CreatePdf()
         {
             var tempFilePath = BuildTempFilePath();
+            _tableHeadersAdded.Clear();
 
             // A new Document is created on every call, so the fields _pdfdoc and _pdfWriter always
             // refer to the current run.
@@ -208,8 +209,8 @@ namespace Dk.Zentevia.Tax.SAPro
 
         /// <summary>
         /// Counts how many tables were printed under each skema group heading, keyed by the heading
-        /// text. It lives for the whole Pdf instance, so a group heading already printed in an
-        /// earlier section is not printed again in later sections.
+        /// text. It lives for one CreatePdf run, so a group heading already printed in an earlier
+        /// section is not printed again in later sections.
         /// </summary>
         private readonly Dictionary<string, int> _tableHeadersAdded = new Dictionary<string, int>();
 

@@ -41,14 +41,18 @@ namespace Dk.Zentevia.Tax.SAPro
             _shutdownInitialized = true;
             try
             {
-                // Cleanup and saving need the container, so they run before it is disposed in the
-                // finally block; any failure is swallowed so disposal still happens.
-                RemovePeskyNullFilesIfFound();
+                // Saving and cleanup need the container, so they run before it is disposed in the
+                // finally block; the comments are saved first, so a failed cleanup cannot lose
+                // them, and any failure is logged so disposal still happens.
                 SaveCurrentComments();
+                RemovePeskyNullFilesIfFound();
                 _app?.MainWindow?.Close();
                 _app?.Shutdown();
             }
-            catch (Exception) { }
+            catch (Exception exception)
+            {
+                Log.Error(exception);
+            }
             finally
             {
                 _container?.Dispose();

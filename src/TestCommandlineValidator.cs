@@ -22,7 +22,6 @@ namespace Dk.Zentevia.Tax.SAPro
         public ValidationResults Validate(ICommandlineArgs args)
         {
             var validationErrors = new List<ValidationError>();
-            var validationResults = new ValidationResults(validationErrors);
             var testLogPath = args["logpath"];
             if (!_fileSystem.DirectoryExists(testLogPath))
             {
@@ -34,10 +33,11 @@ namespace Dk.Zentevia.Tax.SAPro
             var s = string.Join(";", excessKeys);
             if (s.Length > 0)
             {
-                // The true flag makes this a warning, so Program only logs it and startup goes on.
+                // The true flag makes this a warning: MainXmlPresenter shows it in its status and
+                // stays open.
                 validationErrors.Add(new ValidationError("Unused parameters in commandline: "+ s, true));
             }
-            return validationResults;
+            return new ValidationResults(validationErrors);
         }
     }
 }

@@ -71,8 +71,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                         string pdfFilename = WritePdf(cpr, request.HovedOplysninger?.TransaktionTid,
                             aarsopgoerelseFilIndholdData);
                         responseData.PdfFilePath = pdfFilename;
+                        // A PDF that could not be saved leaves the answer a success: SKAT has the
+                        // return, and the calling program still gets the new ids.
                         string message =
-                            $"Pdf med årsopgørelsen er nu dannet ({pdfFilename}).{Environment.NewLine}" +
+                            (pdfFilename == "" ? "Pdf med årsopgørelsen kunne ikke gemmes (se logfilen)." : $"Pdf med årsopgørelsen er nu dannet ({pdfFilename}).") + Environment.NewLine +
                             $"Autorisation til indberetning udløber (år-måned-dato) : {responseData.IndberetterautorisationUdloebDato:yyyy-MM-dd}";
                         responseData.AppendSuccessMessage(message);
                         return responseData;

@@ -201,6 +201,8 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                 }
             }
 
+            // A "SAB" amount is SKAT's current value even when a "KTB" amount follows it.
+            var aktuelVaerdi = false;
             foreach (var rapportOplysningBeloebStrukturType in struktur.BeloebListe)
             {
                 if (rapportOplysningBeloebStrukturType.RapportOplysningBeloebKvalifikatorKode == "SIB")
@@ -217,10 +219,6 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                     }
                 }
 
-                // The flag is reset for each amount, so the "SAB"-over-"KTB" priority only holds
-                // within one amount entry; a later "KTB" entry still overwrites an earlier "SAB"
-                // value.
-                var aktuelVaerdi = false;
                 if (rapportOplysningBeloebStrukturType.RapportOplysningBeloebKvalifikatorKode == "SAB")
                 {
                     flt.OplystBeloeb = Numbers

@@ -169,7 +169,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                     return;
                 }
 
-                var aarsopgoerelse = response.AarsopgoerelseListe[0];
+                var aarsopgoerelse = response.AarsopgoerelseListe.FirstOrDefault();
                 if (aarsopgoerelse == null)
                 {
                     return;
@@ -182,7 +182,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 
                 saProParamObject.IndberetterautorisationUdloebDato = aarsopgoerelse.IndberetterautorisationUdloebDato;
                 Pdf = WritePdf(_request.Angiver.PersonCivilRegistrationIdentifier, _request.HovedOplysninger.TransaktionTid, d, path);
-                var m = string.Format("{0}Pdf med årsopgørelsen er nu dannet ({1}).{2}Autorisation til indberetning udløber (år-måned-dato) : {3:yyyy-MM-dd}", ResultMsg, Pdf, Environment.NewLine, saProParamObject.IndberetterautorisationUdloebDato);
+                var m = string.Format("{0}{1}{2}Autorisation til indberetning udløber (år-måned-dato) : {3:yyyy-MM-dd}", ResultMsg, Pdf == "" ? "Pdf med årsopgørelsen kunne ikke gemmes (se logfilen)." : $"Pdf med årsopgørelsen er nu dannet ({Pdf}).", Environment.NewLine, saProParamObject.IndberetterautorisationUdloebDato);
                 ResultMsg = m;
             }
             catch (FaultException e)

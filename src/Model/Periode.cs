@@ -54,8 +54,8 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 var safDato = kvalifikator.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeDato);
                 if (safDato != null)
                 {
-                    // The date is reformatted as ISO, for example 2021-03-31.
-                    return Dates.DateTimeOrNull(safDato.Value)?.ToString("yyyy-MM-dd");
+                    // The date is reformatted as ISO, for example 2021-03-31; an unreadable one gives "".
+                    return Dates.DateTimeOrNull(safDato.Value)?.ToString("yyyy-MM-dd") ?? "";
                 }
 
                 return "";
@@ -100,9 +100,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             public override string ToString()
             {
                 // The month name comes from the Danish culture. GetAbbreviatedMonthName accepts
-                // only 1 to 13 and throws ArgumentOutOfRangeException otherwise, and a missing
-                // month code becomes 0.
-                return $"{Numbers.DanishCultureInfo.DateTimeFormat.GetAbbreviatedMonthName(MaanedKode)} {AarIdentifikator}";
+                // only 1 to 13, so a missing or other month code (a missing one becomes 0) is
+                // shown as its number.
+                var maaned = MaanedKode >= 1 && MaanedKode <= 13 ? Numbers.DanishCultureInfo.DateTimeFormat.GetAbbreviatedMonthName(MaanedKode) : MaanedKode.ToString();
+                return $"{maaned} {AarIdentifikator}";
             }
         }
 

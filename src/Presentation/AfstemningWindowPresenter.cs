@@ -249,10 +249,10 @@ internal class AfstemningWindowPresenter : IAfstemningWindowPresenter
 
     public Task FetchAndMergeSaProDataWithR75DataAsTask(IR75TaskArgs args)
     {
-        // The continuation runs whether the fetch completed, faulted or was cancelled, and it runs
-        // on the thread that finished the fetch.
+        // The continuation runs on the thread that finished the fetch; a faulted or cancelled
+        // fetch is passed on to the caller and skips the merge follow-up.
         return _mainWindowPresenter.FetchAndMergeSaProDataWithR75DataAsTask(args)
-            .ContinueWith(t => AfterR75DataAreMerged(), TaskContinuationOptions.ExecuteSynchronously);
+            .ContinueWith(t => { t.GetAwaiter().GetResult(); AfterR75DataAreMerged(); }, TaskContinuationOptions.ExecuteSynchronously);
     }
 
     public FeltVm FindFirstFeltForSkemaOrNull(SkemaVm vm)

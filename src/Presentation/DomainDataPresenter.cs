@@ -180,8 +180,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
             // and the tree can restore them afterwards.
             UpdateDomainModelAndRememberUserIndberetChoices(_singleRoot, _feltChoices);
             // ExecuteSynchronously runs the follow-up on the thread that completes the task, so
-            // listeners may be notified off the UI thread.
-            return _indberetTask.IndberetAsTask(cvrSe).ContinueWith(t => AfterIndberetning(),
+            // listeners may be notified off the UI thread. A failed submit is passed on to the
+            // caller and skips the follow-up.
+            return _indberetTask.IndberetAsTask(cvrSe).ContinueWith(t => { t.GetAwaiter().GetResult(); AfterIndberetning(); },
                 TaskContinuationOptions.ExecuteSynchronously);
         }
 
@@ -375,8 +376,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         public Task FetchAndMergeSaProDataWithR75DataAsTask(IR75TaskArgs args)
         {
             UpdateDomainModelAndRememberUserIndberetChoices(_singleRoot, _feltChoices);
-            // Same order as for a submit: capture the choices first, then fetch, then rebuild.
-            return _fetchAndMergeR75DataTask.FetchAndMergeR75Data(args).ContinueWith(t => AfterR75DataAreMerged(),
+            // Same order as for a submit: capture the choices first, then fetch, then rebuild; a
+            // failed fetch is passed on to the caller instead.
+            return _fetchAndMergeR75DataTask.FetchAndMergeR75Data(args).ContinueWith(t => { t.GetAwaiter().GetResult(); AfterR75DataAreMerged(); },
                 TaskContinuationOptions.ExecuteSynchronously);
         }
 

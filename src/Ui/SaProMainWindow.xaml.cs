@@ -383,17 +383,21 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         private void ShowProgressBarUnblocking(string caption)
         {
             var parentWindow = this;
+            // Made here, so the caller's Close reaches this window even before it is shown; one
+            // closed first is not shown.
+            var progressBar = _progressBar = new ProgressBarWindow(caption)
+                                             {
+                                                 Owner = parentWindow
+                                             };
+            var closed = false;
+            progressBar.Closed += (sender, e) => closed = true;
             // kør på main thread
             Task.Run(() =>
                      {
                          Application.Current.Dispatcher.Invoke(() =>
                                                                {
-                                                                   _progressBar = new ProgressBarWindow(caption)
-                                                                                  {
-                                                                                      Owner = parentWindow
-                                                                                  };
-
-                                                                   _progressBar
+                                                                   if (closed) return;
+                                                                   progressBar
                                                                       .ShowDialog(); /* Under processen lukkes vinduet med _progressBar.Close(), 
                                                                        * hvilket ikke direkte lukker dette kald til ShowDialog, men flyttes videre i denne forkortede kode
                                                                        */
@@ -487,6 +491,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                         await task;
                     }
                     _progressBar?.Close();
+                    OnR75DataResponseChanged();
                 }
                 catch (Exception exception)
                 {

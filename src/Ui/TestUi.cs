@@ -26,6 +26,8 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		public void ShowTestWindow()
 		{
 			var window = SaProTestWindow;
+			// A closed window cannot be shown again, so the next call builds a new one.
+			window.Closed += (sender, e) => _saProTestWindow = null;
 			window.Show();
 			// Show comes first so the presenter's status can be reported over a visible window
 			// before it is closed.
@@ -35,8 +37,8 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		}
 
 		/// <summary>
-		/// Built lazily and reused, so every call shows the same window and attaches only one
-		/// presenter listener.
+		/// Built lazily and reused while it is open, so every call until it closes shows the same
+		/// window.
 		/// </summary>
 		private SaProTestWindow SaProTestWindow => _saProTestWindow ?? (_saProTestWindow = 
 			new SaProTestWindow(_mainXmlPresenter, _winMessages, _fileSystem));

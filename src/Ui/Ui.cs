@@ -57,8 +57,10 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		{
 			var progressBar = new ProgressBarWindow(caption) { Owner = owner };
 			// ShowDialog blocks the invoking dispatcher call, so the background thread stays
-			// occupied until the dialog closes.
-			Task.Run(() => { Application.Current.Dispatcher.Invoke(() => progressBar.ShowDialog()); });
+			// occupied until the dialog closes. A window the caller closed first is not shown.
+			var closed = false;
+			progressBar.Closed += (sender, e) => closed = true;
+			Task.Run(() => { Application.Current.Dispatcher.Invoke(() => { if (!closed) progressBar.ShowDialog(); }); });
 			return progressBar;
 		}
 

@@ -124,6 +124,13 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
 
             Assert.False(presenter.IsClosed, presenter.Status);
             Assert.Equal("", presenter.Status);
+
+            // A log folder that is not there closes it; a parameter it does not use is only named.
+            var wrong = TestContainer.XmlWindow(new TestSaProApp(), new[]
+                { "-production", "false", "-logpath", Path.Combine(_run.Folder, "none"), "-testrequest", "true", "-aar", "2023" });
+            Assert.True(wrong.IsClosed);
+            Assert.Contains("Folder not found", wrong.Status);
+            Assert.Contains("Unused parameters in commandline: aar", wrong.Status);
         }
 
         /// <summary>The Windows rules for a command line: white space parts, quotes group, 2n backslashes and a quote are n and a group mark.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Dk.Zentevia.Tax.Common.Xml;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Model;
@@ -76,6 +77,34 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             Assert.Contains(message, response.ResultMessage);
             Assert.DoesNotContain(container.GetInstance<ISaProData>().SkatteyderData.AllSkemaer.SelectMany(x => x.Felter),
                 x => x.State.HasFlag(FeltEnum.HasDataFromR75));
+        }
+
+        [Fact]
+        public void AfterASubmissionSkatsValueIsTheSubmittedAmountAndNotTheThirdPartys()
+        {
+            // Bent Jensen: 350.000 submitted for 204 (SAB, reported before the KTB amount), 410.000 from a third party; his
+            // foreign salary is new.
+            File.WriteAllText(_run.DataFile, File.ReadAllText(_run.DataFile).Replace("0101701234", "1512802345")
+                .Replace("value=\"U\"", "value=\"C\"").Replace("skat-loen-1", ""));
+            var submit = TestContainer.MainWindow(new TestSaProApp(), _run.Args());
+            submit.GetInstance<ICertificateAdapter>().ChooseCertificate(_server.ClientCertificate.Thumbprint);
+            var indberet = submit.GetInstance<IIndberetTask>();
+            indberet.IndberetAsTask("19552101").Wait();
+            Assert.False(indberet.ResponseData.IsError, indberet.ResponseData.ResultMessage);
+
+            var felt204 = Felt(Fetch(new R75TaskArgs("19552101")).Container, "204");
+
+            Assert.Equal(("350.000", "410.000"), (felt204.AktuelVaerdiHosSkat, felt204.FortryktBeloeb));
+        }
+
+        [Fact]
+        public void AMonthPeriodWithoutItsMonthCodeStillReads()
+        {
+            var struktur = new XElement(Ns.PersonSkatNsWs + "RapportOplysningStruktur", new XElement(Ns.PersonSkatNsWs + "DatoListe",
+                new XElement(Ns.PersonSkatNsWs + "RapportOplysningPeriodeStruktur", new XElement(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeKvalifikatorKode, "PER"),
+                    new XElement(Ns.PersonSkatNsWs + "Periode", new XElement(Ns.PersonSkatNsWs + Ns.AarMaaned, new XElement(Ns.DatoTidMaalNs + Ns.AarIdentifikator, "2023"))))));
+
+            Assert.Equal("0 2023", R75Db.FromDato(struktur, "PER"));
         }
 
         [Fact]

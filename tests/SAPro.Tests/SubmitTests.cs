@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Dk.Zentevia.Tax.Common.Io;
 using Dk.Zentevia.Tax.SAPro.Client;
 using Dk.Zentevia.Tax.SAPro.Model;
 using Dk.Zentevia.Tax.SAPro.Presentation;
@@ -87,6 +88,28 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             Assert.Contains(Indberetter.NoAnnualTaxReturn, response.ResultMessage);
             Assert.Contains("Fejl: 1007 - Autorisationen for SE-nummer 13386293 udløb 2020-06-30", response.ResultMessage);
             Assert.Empty(LogFiles("*.pdf"));
+        }
+
+        [Fact]
+        public void APdfThatCannotBeSavedIsNotReportedAsSavedAndTheAnswerStaysASuccess()
+        {
+            var container = TestContainer.MainWindow(new TestSaProApp(), _run.Args());
+            container.Options.AllowOverridingRegistrations = true;
+            container.RegisterSingleton<IFileSystem, DiskFullForPdfs>();
+            container.GetInstance<ICertificateAdapter>().ChooseCertificate(_server.ClientCertificate.Thumbprint);
+
+            var response = Indberet(container, "19552101");
+
+            Assert.False(response.IsError, response.ResultMessage);
+            Assert.Equal("", response.PdfFilePath);
+            Assert.Contains("Pdf med årsopgørelsen kunne ikke gemmes", response.ResultMessage);
+            Assert.DoesNotContain("er nu dannet", response.ResultMessage);
+        }
+
+        /// <summary>A full disk for the PDF, the only file the program writes as bytes.</summary>
+        private sealed class DiskFullForPdfs : FileSystem, IFileSystem
+        {
+            public new void WriteAllBytes(string path, byte[] bytes) => throw new IOException("Disken er fuld");
         }
 
         [Fact]

@@ -40,8 +40,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
             replacements.Add("ø", "oe");
             replacements.Add("Ø", "Oe");
             replacements.Add("å", "aa");
-            // Å maps to "Ae", not "Aa" as å does.
-            replacements.Add("Å", "Ae");
+            replacements.Add("Å", "Aa");
             replacements.Add("-", "");
             replacements.Add("(", "");
             replacements.Add(")", "");
