@@ -13,7 +13,8 @@ if [ ! -f client.pfx ]; then
   sign() { # name subject extensions
     openssl req -newkey rsa:2048 -nodes -subj "$2" -keyout "$1.key" -out "$1.csr" 2>/dev/null
     printf "%s\n" "$3" > "$1.ext"
-    openssl x509 -req -in "$1.csr" -CA ca.crt -CAkey ca.key -CAcreateserial -days 3650 -sha256 \
+    # The serial starts with a nonzero hex digit: Mono's store does not find the key of a certificate whose serial starts with 0.
+    openssl x509 -req -in "$1.csr" -CA ca.crt -CAkey ca.key -set_serial "0x1$(openssl rand -hex 16 | cut -c2-)" -days 3650 -sha256 \
       -extfile "$1.ext" -out "$1.crt" 2>/dev/null
     openssl pkcs12 -export -legacy -passout pass: -inkey "$1.key" -in "$1.crt" -certfile ca.crt -out "$1.pfx"
     rm "$1.csr" "$1.ext"
