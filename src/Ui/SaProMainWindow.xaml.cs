@@ -382,29 +382,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         /// </summary>
         private void ShowProgressBarUnblocking(string caption)
         {
-            var parentWindow = this;
-            // Made here, so the caller's Close reaches this window even before it is shown; one
-            // closed first is not shown.
-            var progressBar = _progressBar = new ProgressBarWindow(caption)
-                                             {
-                                                 Owner = parentWindow
-                                             };
-            var closed = false;
-            progressBar.Closed += (sender, e) => closed = true;
-            // kør på main thread
-            Task.Run(() =>
-                     {
-                         Application.Current.Dispatcher.Invoke(() =>
-                                                               {
-                                                                   if (closed) return;
-                                                                   progressBar
-                                                                      .ShowDialog(); /* Under processen lukkes vinduet med _progressBar.Close(), 
-                                                                       * hvilket ikke direkte lukker dette kald til ShowDialog, men flyttes videre i denne forkortede kode
-                                                                       */
-                                                               }
-                                                              );
-                     }
-                    );
+            _progressBar = Ui.ShowProgressBarUnblocking(caption, this);
         }
 
         private static IEnumerable<string> BuildMessage(IResponseData responseData)
