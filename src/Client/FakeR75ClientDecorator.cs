@@ -32,19 +32,19 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// </summary>
         public IR75ResponseData HentR75(string cvrSe)
         {
-            var responseRequest = new R75ResponseData(_simpleXmlSerializer);
+            var responseData = new R75ResponseData(_simpleXmlSerializer);
 
             // A null or empty path falls back to an empty response object.
             if (_filePath?.Length > 0)
             {
-                var s = this._fileSystem.ReadAllText(this._filePath);
-                var deserialized = this._simpleXmlDeserializer.DeserializeFromXml<PersonKontrolOplysningHent_OType>(s);
-                responseRequest.SetResponse(deserialized);
+                var text = this._fileSystem.ReadAllText(this._filePath);
+                var deserialized = this._simpleXmlDeserializer.DeserializeFromXml<PersonKontrolOplysningHent_OType>(text);
+                responseData.SetResponse(deserialized);
             }
             else
             {
                 // This has to little data for output to be fully filled out.
-                responseRequest.SetResponse(new PersonKontrolOplysningHent_OType());
+                responseData.SetResponse(new PersonKontrolOplysningHent_OType());
             }
 
             if (_exception != null)
@@ -52,7 +52,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                 throw _exception;
             }
 
-            return responseRequest;
+            return responseData;
         }
 
         /// <summary>

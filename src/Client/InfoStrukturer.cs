@@ -173,7 +173,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 			foreach (
 				var rapportOplysningGruppeStrukturType in response.KontrolOplysningPersonRapport.RapportOplysningGruppeStrukturListe)
 			{
-				if (rapportOplysningGruppeStrukturType.RapportOplysningGruppeIdentifikator == "20")
+				if (rapportOplysningGruppeStrukturType.RapportOplysningGruppeIdentifikator == R75Client.DanskeIndkomsterOgFradragIdentifikator)
 				{
 					foreach (
 						var rapportOplysningStrukturType in

@@ -68,11 +68,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
             Log.Info($"Indberetter.WritePdf (cpr: {cpr}, path: {taxPayerPath})");
             Log.Info($"request.HovedOplysninger.TransaktionTid: {time}");
 
-            var file = Dates.NowAsPathElement();
+            var timestamp = Dates.NowAsPathElement();
             // Example: folder C:\T and cpr 123 give C:\T\Aarsopgoerelse_123_<time>.pdf; a save in
             // the same time unit overwrites.
-            var filePath = $"{taxPayerPath}\\Aarsopgoerelse_{cpr}_"+file+ ".pdf";
-            return filePath;
+            return $"{taxPayerPath}\\Aarsopgoerelse_{cpr}_{timestamp}.pdf";
         }
     }
 }

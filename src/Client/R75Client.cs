@@ -137,10 +137,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 
             // A non-empty SvarStruktur is treated as a list of service errors. All of them are
             // logged, but only the first is added to the result message.
-            var value = response.HovedOplysningerSvar.SvarStruktur.Count();
-            _log.Info("HentR75, respons SvarStruktur.Count: " + value);
+            var svarCount = response.HovedOplysningerSvar.SvarStruktur.Count();
+            _log.Info("HentR75, respons SvarStruktur.Count: " + svarCount);
             var error = false;
-            if (value > 0)
+            if (svarCount > 0)
             {
                 error = true;
                 // Each entry is cast to FejlStrukturType. An entry of another type would throw an
@@ -150,8 +150,8 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                     _log.Error("HentR75, respons FejlIdentifikator: " + item.FejlIdentifikator + ": " + item.FejlTekst);
                 }
 
-                var fejlStrukturType1 = (FejlStrukturType)response.HovedOplysningerSvar.SvarStruktur[0];
-                err = $"{fejlStrukturType1.FejlIdentifikator} {fejlStrukturType1.FejlTekst}";
+                var firstFejl = (FejlStrukturType)response.HovedOplysningerSvar.SvarStruktur[0];
+                err = $"{firstFejl.FejlIdentifikator} {firstFejl.FejlTekst}";
                 responseData.AppendErrorMessage(err);
             }
 

@@ -6,13 +6,13 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Security;
 using Dk.Zentevia.Tax.Common;
 using Dk.Zentevia.Tax.Webservice.PersonKontrolOplysningHent;
-using Log = log4net.ILog;
+using log4net;
 
 namespace Dk.Zentevia.Tax.SAPro.Client
 {
     internal class R75ClientAdapter : IR75ClientAdapter
     {
-        private static readonly Log Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private readonly X509Certificate2 _certificate;
         private readonly IR75ClientTaxSettings _settings;
         private readonly ISaProApp _saProApp;

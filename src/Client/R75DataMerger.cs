@@ -150,9 +150,9 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// <summary>
         /// Returns the text of the first reference with qualifier "SFE", or "" when there is none.
         /// </summary>
-        private static string GetFeltNummerForSelvangivelse(Webservice.PersonKontrolOplysningHent.RapportOplysningStrukturType strktur)
+        private static string GetFeltNummerForSelvangivelse(Webservice.PersonKontrolOplysningHent.RapportOplysningStrukturType struktur)
         {
-            foreach (var rapportOplysningReferenceStrukturType in strktur.ReferenceListe)
+            foreach (var rapportOplysningReferenceStrukturType in struktur.ReferenceListe)
             {
                 if (rapportOplysningReferenceStrukturType.RapportOplysningReferenceKvalifikatorKode == "SFE")
                 {
@@ -167,13 +167,13 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// Returns the first group with identifier "20", or null when there is no report or no such
         /// group.
         /// </summary>
-        private static Webservice.PersonKontrolOplysningHent.RapportOplysningGruppeStrukturType FindSelvangivelser(Webservice.PersonKontrolOplysningHent.PersonKontrolOplysningHent_OType rsponse)
+        private static Webservice.PersonKontrolOplysningHent.RapportOplysningGruppeStrukturType FindSelvangivelser(Webservice.PersonKontrolOplysningHent.PersonKontrolOplysningHent_OType response)
         {
-            if (rsponse.KontrolOplysningPersonRapport != null)
+            if (response.KontrolOplysningPersonRapport != null)
             {
-                foreach (var rapportOplysningGruppeStrukturType in rsponse.KontrolOplysningPersonRapport.RapportOplysningGruppeStrukturListe)
+                foreach (var rapportOplysningGruppeStrukturType in response.KontrolOplysningPersonRapport.RapportOplysningGruppeStrukturListe)
                 {
-                    if (rapportOplysningGruppeStrukturType.RapportOplysningGruppeIdentifikator == "20")
+                    if (rapportOplysningGruppeStrukturType.RapportOplysningGruppeIdentifikator == R75Client.DanskeIndkomsterOgFradragIdentifikator)
                     {
                         return rapportOplysningGruppeStrukturType;
                     }

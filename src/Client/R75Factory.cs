@@ -26,10 +26,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
             ISimpleXmlSerializer simpleXmlSerializer,
             ISaProApp saProApp)
         {
-            _certificateAdapter = certificateAdapter ?? throw new ArgumentNullException("certificateAdapter");
-            _taxSettings = taxSettings ?? throw new ArgumentNullException("taxSettings");
+            _certificateAdapter = certificateAdapter ?? throw new ArgumentNullException(nameof(certificateAdapter));
+            _taxSettings = taxSettings ?? throw new ArgumentNullException(nameof(taxSettings));
             _simpleXmlSerializer = simpleXmlSerializer ?? throw new ArgumentNullException(nameof(simpleXmlSerializer));
-            _saProApp = saProApp ?? throw new ArgumentNullException("saProApp");
+            _saProApp = saProApp ?? throw new ArgumentNullException(nameof(saProApp));
         }
 
         /// <summary>

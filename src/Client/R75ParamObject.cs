@@ -16,7 +16,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         public string Cpr { get; set; }
         public string Senr { get; set; }
         public bool SenrInCall { get; set; }
-        public ISkatteyderData SkatteyderD { get; set; }
+        public ISkatteyderData SkatteyderData { get; set; }
         public string ErrorMessage { get; set; }
     }
 }

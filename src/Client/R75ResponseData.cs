@@ -68,11 +68,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// </summary>
         internal static R75ResponseData FromException(Exception exception)
         {
-            var xmlData = exception.Message + Environment.NewLine + exception.InnerException?.Message;
-            var serializer = new SimpleXmlSerializer();
+            var message = exception.Message + Environment.NewLine + exception.InnerException?.Message;
 
-            var result = new R75ResponseData(serializer) { _response = null };
-            result.AppendErrorMessage(xmlData);
+            var result = new R75ResponseData(new SimpleXmlSerializer()) { _response = null };
+            result.AppendErrorMessage(message);
             return result;
         }
     }

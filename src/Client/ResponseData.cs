@@ -81,11 +81,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// </summary>
         public static IResponseData FromException(Exception exception)
         {
-            var xmlData = exception.Message + Environment.NewLine + exception.InnerException?.Message;
-            var serializer = new SimpleXmlSerializer();
+            var message = exception.Message + Environment.NewLine + exception.InnerException?.Message;
 
-            var result = new ResponseData(serializer) { _response = null };
-            result.AppendErrorMessage(xmlData);
+            var result = new ResponseData(new SimpleXmlSerializer()) { _response = null };
+            result.AppendErrorMessage(message);
             return result;
         }
     }

@@ -43,7 +43,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// </summary>
         public XElement Convert(IResponseData responseData)
         {
-            var nodes = new XElement(XName.Get("Data"));
+            var nodes = new XElement("Data");
             var responseXElement = XElement.Parse(responseData.AsXml());
             // Error replies are only read through their 8000-and-above error entries; any parsing
             // failure there yields an empty list, not an exception.
@@ -58,8 +58,8 @@ namespace Dk.Zentevia.Tax.SAPro.Client
             {
                 var uniqueNovaIdValue = xData.FeltWithXElement.Value.Rettet;
                 var skatId = xData.UnikIdentifikationskodeIdentifikatorNovaId;
-                var o = _novaXml.GetFormWithTwoFieldsOrNull(uniqueNovaIdValue, skatId);
-                if (o == null)
+                var form = _novaXml.GetFormWithTwoFieldsOrNull(uniqueNovaIdValue, skatId);
+                if (form == null)
                 {
                     Log.Error(
                         $"Could not resolve a matching form for novaId {uniqueNovaIdValue}, skatId {skatId}");
@@ -70,10 +70,10 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                 // Single throws unless exactly one FIELD has a value different from the matched
                 // id, so a resolved form is expected to hold two fields, one of them carrying that
                 // id.
-                o.Descendants(XName.Get("FIELD"))
-                    .Single(x => x.Attribute(XName.Get("value"))?.Value != uniqueNovaIdValue)
-                    .Attribute(XName.Get("value"))?.SetValue(value);
-                nodes.Add(o);
+                form.Descendants("FIELD")
+                    .Single(x => x.Attribute("value")?.Value != uniqueNovaIdValue)
+                    .Attribute("value")?.SetValue(value);
+                nodes.Add(form);
             }
             
             return nodes;
@@ -147,30 +147,26 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         /// Error texts without a UUID part are skipped; a UUID part with fewer than two
         /// comma-separated values throws from the parts index.
         /// </summary>
-        internal static IEnumerable<XData> ResolveResponseDataFromFejlTekst(IEnumerable<XElement> fejlIndikatorElements)
+        internal static IEnumerable<XData> ResolveResponseDataFromFejlTekst(IEnumerable<XElement> fejlIdentifikatorElements)
         {
-            foreach (XElement element in fejlIndikatorElements)
+            foreach (XElement element in fejlIdentifikatorElements)
             {
                 var parent = element.Parent;
                 var description = parent?.Elements().Single(x => x.Name.LocalName == FejlTekst).Value ?? "";
-                var matchesFejlIdentifikatorIn10XXRange = UuidRegex.IsMatch(description);
+                var hasUuid = UuidRegex.IsMatch(description);
 
-                if (!matchesFejlIdentifikatorIn10XXRange)
+                if (!hasUuid)
                 {
                     continue;
                 }
 
                 var str = UuidRegex.Match(description).Groups[1].Value;
                 var parts = str.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                var uuid = parts[0].Trim();
-                var novaId = (parts[1].Trim());
-                // The variable names are swapped relative to the element names; the XData
-                // constructor receives the unique id element holding the second value first, and
-                // the developer id element holding the UUID second.
-                var unikIdentifikationskodeIdentifikator = new XElement(UdviklerUnikIdentifikationskodeIdentifikator, uuid);
-                var udviklerUnikIdentifikationskodeIdentifikator = new XElement(UnikIdentifikationskodeIdentifikator, novaId);
-                XData xData = new XData(udviklerUnikIdentifikationskodeIdentifikator, unikIdentifikationskodeIdentifikator);
-                yield return xData;
+                var udviklerId = parts[0].Trim();
+                var skatId = parts[1].Trim();
+                var udviklerUnikIdentifikationskodeIdentifikator = new XElement(UdviklerUnikIdentifikationskodeIdentifikator, udviklerId);
+                var unikIdentifikationskodeIdentifikator = new XElement(UnikIdentifikationskodeIdentifikator, skatId);
+                yield return new XData(unikIdentifikationskodeIdentifikator, udviklerUnikIdentifikationskodeIdentifikator);
             }
         }
 
@@ -178,14 +174,14 @@ namespace Dk.Zentevia.Tax.SAPro.Client
         {
             // Only FejlIdentifikator elements whose value parses to 8000 or more count; a value
             // that does not convert gives null, and the comparison is then false.
-            var fejlIndikatorElements = responseXElement.Descendants().Where(MatchesFejlIdentifikatorIn8000Range).ToList();
-            if (fejlIndikatorElements.Any())
+            var fejlIdentifikatorElements = responseXElement.Descendants().Where(MatchesFejlIdentifikatorIn8000Range).ToList();
+            if (fejlIdentifikatorElements.Any())
             {
                 try
                 {
                     // ToList forces the lazy iterator here so exceptions from parsing the error
                     // texts are caught and logged inside this try.
-                    return ResolveResponseDataFromFejlTekst(fejlIndikatorElements).ToList();
+                    return ResolveResponseDataFromFejlTekst(fejlIdentifikatorElements).ToList();
                 }
                 catch (Exception ex)
                 {
@@ -227,8 +223,8 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 
                 // Every field sharing the matched field's key is attached, so the unique id field
                 // of the same form can be found later.
-                var skemaElementForeignKeyIdentifikationskodeIdentifikator = feltWithXElements.Where(x => x.Key == matchElement.Key);
-                xData.AddRange(skemaElementForeignKeyIdentifikationskodeIdentifikator);
+                var skemaElements = feltWithXElements.Where(x => x.Key == matchElement.Key);
+                xData.AddRange(skemaElements);
                 yield return xData;
             }
         }

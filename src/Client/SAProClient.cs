@@ -57,12 +57,12 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 
             INamedEndpointBehavior endpointBehavior = new MyEndpointBehavior();
             endpointBehavior.LogName = "PersonSelvangivelseOpret";
-            _client.Endpoint.Behaviors.Add((IEndpointBehavior)endpointBehavior);
+            _client.Endpoint.Behaviors.Add(endpointBehavior);
         }
 
         public void SetServiceCertificate()
         {
-            _client.ClientCredentials.ServiceCertificate.DefaultCertificate = Dk.Zentevia.Tax.Common.Certificates.BuildServiceCertificate(_settings);
+            _client.ClientCredentials.ServiceCertificate.DefaultCertificate = Certificates.BuildServiceCertificate(_settings);
         }
 
         public void CreateSelvangivelse(ISkatKundeModel model, string cvrse, DateTime appStarted, string logPath)
@@ -116,8 +116,6 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                 // error         
                 if (response.HovedOplysningerSvar != null)
                 {
-                    _ = response.HovedOplysningerSvar.ServiceIdentifikator;
-
                     // error
                     var svarstrukturList = response.HovedOplysningerSvar.SvarStruktur;
                     if (svarstrukturList != null)
@@ -182,8 +180,7 @@ namespace Dk.Zentevia.Tax.SAPro.Client
 
                 saProParamObject.IndberetterautorisationUdloebDato = aarsopgoerelse.IndberetterautorisationUdloebDato;
                 Pdf = WritePdf(_request.Angiver.PersonCivilRegistrationIdentifier, _request.HovedOplysninger.TransaktionTid, d, path);
-                var m = string.Format("{0}{1}{2}Autorisation til indberetning udløber (år-måned-dato) : {3:yyyy-MM-dd}", ResultMsg, Pdf == "" ? "Pdf med årsopgørelsen kunne ikke gemmes (se logfilen)." : $"Pdf med årsopgørelsen er nu dannet ({Pdf}).", Environment.NewLine, saProParamObject.IndberetterautorisationUdloebDato);
-                ResultMsg = m;
+                ResultMsg = string.Format("{0}{1}{2}Autorisation til indberetning udløber (år-måned-dato) : {3:yyyy-MM-dd}", ResultMsg, Pdf == "" ? "Pdf med årsopgørelsen kunne ikke gemmes (se logfilen)." : $"Pdf med årsopgørelsen er nu dannet ({Pdf}).", Environment.NewLine, saProParamObject.IndberetterautorisationUdloebDato);
             }
             catch (FaultException e)
             {
@@ -194,20 +191,20 @@ namespace Dk.Zentevia.Tax.SAPro.Client
                 PrintFaultException(e);
                 if (response != null)
                 {
-                    ResultMsg = ResultMsg + "Response: " + ((object[])response.HovedOplysningerSvar.SvarStruktur)?.ToString();
-                    Mess.DebugShow(((object[])response.HovedOplysningerSvar.SvarStruktur).ToString());
+                    ResultMsg = ResultMsg + "Response: " + response.HovedOplysningerSvar.SvarStruktur?.ToString();
+                    Mess.DebugShow(response.HovedOplysningerSvar.SvarStruktur.ToString());
                     Log.Error("response != null");
-                    Log.Error(((object[])response.HovedOplysningerSvar.SvarStruktur).ToString());
+                    Log.Error(response.HovedOplysningerSvar.SvarStruktur.ToString());
                 }
             }
             catch (MessageSecurityException e)
             {
                 Log.Error($"Indberet, MessageSecurityException: {e}");
                 Error = true;
-                var msg = e.InnerException as FaultException;
-                if (msg != null)
+                var faultException = e.InnerException as FaultException;
+                if (faultException != null)
                 {
-                    PrintFaultException(msg);
+                    PrintFaultException(faultException);
                 }
             }
         }
