@@ -14,13 +14,13 @@ namespace Dk.Zentevia.Tax.SAPro
 
         public App()
         {
-            DispatcherUnhandledException += App_DispatcherUnhandledException1;
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
         }
         /// <summary>
         /// Any unhandled exception on the UI thread is logged, shown to the user and ends the
         /// application. Setting Handled stops the default crash before Shutdown runs.
         /// </summary>
-        void App_DispatcherUnhandledException1(object sender, DispatcherUnhandledExceptionEventArgs e)
+        void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             void ShowUnRecoverableError(Exception exception)
             {

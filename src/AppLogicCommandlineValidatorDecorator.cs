@@ -72,8 +72,7 @@ namespace Dk.Zentevia.Tax.SAPro
                 results.Add(new ValidationError(message));
             }
 
-            validationResults = new ValidationResults(results);
-            return validationResults;
+            return new ValidationResults(results);
         }
     }
 }

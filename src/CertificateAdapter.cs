@@ -28,16 +28,16 @@ namespace Dk.Zentevia.Tax.SAPro
 
     private X509Certificate2Collection FilterCertificate2Collection(X509Certificate2Collection candidateCerts)
     {
-      var stringcol = new X509Certificate2Collection();
+      var filtered = new X509Certificate2Collection();
       var filters = IssuerFilters;
       foreach (X509Certificate2 cert in candidateCerts)
       {
         // Excludes a certificate whose issuer contains any configured filter as a substring. With
         // an empty filter list, every certificate is kept.
         if (!filters.Any(x => cert.Issuer.Contains(x)))
-          stringcol.Add(cert);
+          filtered.Add(cert);
       }
-      return stringcol;
+      return filtered;
     }
 
     private string[] IssuerFilters

@@ -59,8 +59,8 @@ namespace Dk.Zentevia.Tax.SAPro
         {
             // With no entry assembly or no location the path is empty, FileExists fails and
             // nothing is started.
-            var executingAssembly = Assembly.GetEntryAssembly()?.Location ?? "";
-            var paths = new[] { executingAssembly };
+            var entryAssemblyPath = Assembly.GetEntryAssembly()?.Location ?? "";
+            var paths = new[] { entryAssemblyPath };
 
             foreach (var path in paths)
             {

@@ -152,7 +152,7 @@ namespace Dk.Zentevia.Tax.SAPro
         public const string Specified = "Specified";
         public const string SolritiaDalnovikDk = "Solritia Dalnovik Danmark";
         public const string SAPro = "SAPro";
-        internal const string AttrFieldIndentifier = "Attr:";
+        internal const string AttrFieldIdentifier = "Attr:";
         internal const string CountryIdentificationCode = "CountryIdentificationCode";
         internal const string Data = "Data";
         internal const string Skift = "Skift";

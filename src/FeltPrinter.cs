@@ -136,22 +136,22 @@ namespace Dk.Zentevia.Tax.SAPro
                 table.SetWidths(relativeWidths);
                 // The last Pdf argument starts at 1 for the first row and is 0 for all later rows
                 // and comment rows.
-                var idx = 1;
-                foreach (var octypus in skemaFelter)
+                var topBorder = 1;
+                foreach (var felt in skemaFelter)
                 {
-                    table.AddCell(Pdf.CreateLeftAlignedCell(octypus.VisibleFeltNummer ?? "", _bodyFont, idx));
-                    table.AddCell(Pdf.CreateLeftAlignedCell(octypus.RubrikNummer, _bodyFont, idx));
-                    table.AddCell(Pdf.CreateLeftAlignedCell(octypus.Tekst, _bodyFont, idx));
-                    table.AddCell(Pdf.CreateRightAlignedCell(octypus.Rettet, _bodyFont, idx));
-                    table.AddCell(Pdf.CreateRightAlignedCell(octypus.AktuelVaerdiHosSkat, _bodyFont, idx));
-                    table.AddCell(Pdf.CreateRightAlignedCell(octypus.Difference, _bodyFont, idx));
+                    table.AddCell(Pdf.CreateLeftAlignedCell(felt.VisibleFeltNummer ?? "", _bodyFont, topBorder));
+                    table.AddCell(Pdf.CreateLeftAlignedCell(felt.RubrikNummer, _bodyFont, topBorder));
+                    table.AddCell(Pdf.CreateLeftAlignedCell(felt.Tekst, _bodyFont, topBorder));
+                    table.AddCell(Pdf.CreateRightAlignedCell(felt.Rettet, _bodyFont, topBorder));
+                    table.AddCell(Pdf.CreateRightAlignedCell(felt.AktuelVaerdiHosSkat, _bodyFont, topBorder));
+                    table.AddCell(Pdf.CreateRightAlignedCell(felt.Difference, _bodyFont, topBorder));
                     table.CompleteRow();
-                    idx = 0;
+                    topBorder = 0;
 
-                    if (!string.IsNullOrWhiteSpace(octypus.Comment))
+                    if (!string.IsNullOrWhiteSpace(felt.Comment))
                     {
-                        var prefix = string.IsNullOrWhiteSpace(octypus.VisibleFeltNummer) ? "" : $" {octypus.VisibleFeltNummer}";
-                        var cellWithComment = Pdf.CreateLeftAlignedCell($"Kommentar{prefix}: {octypus.Comment}", _h3Font, idx);
+                        var prefix = string.IsNullOrWhiteSpace(felt.VisibleFeltNummer) ? "" : $" {felt.VisibleFeltNummer}";
+                        var cellWithComment = Pdf.CreateLeftAlignedCell($"Kommentar{prefix}: {felt.Comment}", _h3Font, topBorder);
                         // The comment spans all six columns so it fills a whole row under its
                         // field.
                         cellWithComment.Colspan = ColumnHeadersWithRelativeWidths.Count;
@@ -240,14 +240,14 @@ namespace Dk.Zentevia.Tax.SAPro
             var table = new PdfPTable(ColumnHeadersForCommentsWithRelativeWidths.Count) { WidthPercentage = 100 };
             var relativeWidths = ColumnHeadersForCommentsWithRelativeWidths.Values.ToArray();
             table.SetWidths(relativeWidths);
-            var idx = 0;
+            var topBorder = 0;
             foreach (var comment in comments)
             {
-                table.AddCell(Pdf.CreateLeftAlignedCell(comment.VisibleFeltNummer ?? "", _bodyFont, idx));
-                table.AddCell(Pdf.CreateLeftAlignedCell(comment.Tekst ?? "", _bodyFont, idx));
-                table.AddCell(Pdf.CreateRightAlignedCell(comment.Comment, _bodyFont, idx));
+                table.AddCell(Pdf.CreateLeftAlignedCell(comment.VisibleFeltNummer ?? "", _bodyFont, topBorder));
+                table.AddCell(Pdf.CreateLeftAlignedCell(comment.Tekst ?? "", _bodyFont, topBorder));
+                table.AddCell(Pdf.CreateRightAlignedCell(comment.Comment, _bodyFont, topBorder));
                 table.CompleteRow();
-                idx = 0;
+                topBorder = 0;
             }
 
             pdfDocument.Add(table);

@@ -82,7 +82,7 @@ namespace Dk.Zentevia.Tax.SAPro
         /// Returns the rettedFelt as a boolean
         /// </summary>
         public bool RettetAsBoolean => Felt.IsRettetYes(_felt);
-        public decimal RettetAsDecímal
+        public decimal RettetAsDecimal
         {
             get
             {

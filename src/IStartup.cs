@@ -8,6 +8,6 @@ namespace Dk.Zentevia.Tax.SAPro
         /// <summary>
         /// Checks the installed .NET version.
         /// </summary>
-        void CheckDotVersion();
+        void CheckDotNetVersion();
     }
 }

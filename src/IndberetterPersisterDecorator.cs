@@ -55,8 +55,8 @@ namespace Dk.Zentevia.Tax.SAPro
 
     private void SaveResponse(IResponseData responseData)
     {
-      XElement common = _responseToNovaConverter.Convert(responseData);
-      _fileSystem.WriteAllText(_responseToNovaConverter.ResponseFilePath, common.ToString());
+      XElement responseElement = _responseToNovaConverter.Convert(responseData);
+      _fileSystem.WriteAllText(_responseToNovaConverter.ResponseFilePath, responseElement.ToString());
     }
   }
 }

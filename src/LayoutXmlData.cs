@@ -7,17 +7,17 @@ namespace Dk.Zentevia.Tax.SAPro
 {
     internal class LayoutXmlData : ILayoutXmlData
     {
-        private readonly XDocument _taxpayerDocument;
+        private readonly XDocument _layoutDocument;
 
-        public LayoutXmlData(XDocument taxpayerDocument)
+        public LayoutXmlData(XDocument layoutDocument)
         {
-            _taxpayerDocument = taxpayerDocument ?? throw new ArgumentNullException(nameof(taxpayerDocument));
+            _layoutDocument = layoutDocument ?? throw new ArgumentNullException(nameof(layoutDocument));
         }
 
         /// <summary>
         /// SingleOrDefault throws when more than one Skema carries the same SaProId, and returns
         /// null when none matches.
         /// </summary>
-        public XElement SkemaByIdOrNull(string saProId) => _taxpayerDocument.Descendants("Skema").SingleOrDefault(e => e.Attribute("SaProId")?.Value == saProId);
+        public XElement SkemaByIdOrNull(string saProId) => _layoutDocument.Descendants("Skema").SingleOrDefault(e => e.Attribute("SaProId")?.Value == saProId);
     }
 }

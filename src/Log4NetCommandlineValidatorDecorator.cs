@@ -30,14 +30,14 @@ namespace Dk.Zentevia.Tax.SAPro
         {
             var validationResults = _decoratee.Validate(args);
 
-            var logPath = _args["logpath"];
+            var logPath = _args[Const.ParamLogpath];
             if (logPath == "") return validationResults;
 
             var results = new List<ValidationError>(validationResults.Errors.Concat(validationResults.Warnings));
-            var logFilePath = $"{logPath}\\logfileSAProX.log";
+            var logFilePath = $"{logPath}\\{Const.LogFileName}";
             // The property must be set before XmlConfigurator.Configure, since the appender config
             // reads LogFilePath at configure time.
-            log4net.GlobalContext.Properties["LogFilePath"] = logFilePath;
+            log4net.GlobalContext.Properties[Const.LogFilePath] = logFilePath;
 
             XmlConfigurator.Configure();
             // Existence after configuring is taken as proof that the appender could create the

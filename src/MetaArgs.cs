@@ -38,7 +38,7 @@ namespace Dk.Zentevia.Tax.SAPro
         /// Duplicate attribute names after lower-casing (e.g. "CPR" and "cpr") make ToDictionary
         /// throw ArgumentException.
         /// </summary>
-        internal static IDictionary<string, string> ToDictionayWithLowerKeys(System.Xml.Linq.XElement xElement) =>
+        internal static IDictionary<string, string> ToDictionaryWithLowerKeys(System.Xml.Linq.XElement xElement) =>
             xElement.Attributes().ToDictionary(xAttribute => xAttribute.Name.LocalName.ToLower(), xAttribute => xAttribute.Value);
 
         /// <summary>
@@ -69,20 +69,20 @@ namespace Dk.Zentevia.Tax.SAPro
             // The XML test window ("Vis XML") is started without a data file.
             if (this[Const.ParamTestRequest] == Const.TrueLowered) return;
 
-            var xxx = "data".ToLower(); var dataFilePath = this[xxx];
+            var dataFilePath = this[Const.ParamData];
             // The data file is required even though it is named only through an argument.
             if (string.IsNullOrWhiteSpace(dataFilePath) || !_fileSystem.FileExists(dataFilePath)) throw new InvalidOperationException("ParamData not found. This parameter should point to an existing file path");
 
             // Meta en og samme
-            var meta = _fileSystem.LoadXDocFromFile(dataFilePath).Descendants("Meta").Single();
-            var xProperties = ToDictionayWithLowerKeys(meta);
+            var meta = _fileSystem.LoadXDocFromFile(dataFilePath).Descendants(Const.XmlTagMeta).Single();
+            var xProperties = ToDictionaryWithLowerKeys(meta);
             AppendOrUpdateProperties(_properties, xProperties);
 
-            if (!_properties.TryGetValue("person".ToLower(), out var personString))
+            if (!_properties.TryGetValue(Const.ParamPerson, out var personString))
                 return;
 
-            var person1Element = meta.Descendants("Person1").SingleOrDefault();
-            var person2Element = meta.Descendants("Person2").SingleOrDefault();
+            var person1Element = meta.Descendants(Const.XmlTagPerson1).SingleOrDefault();
+            var person2Element = meta.Descendants(Const.XmlTagPerson2).SingleOrDefault();
 
             System.Xml.Linq.XElement person;
             System.Xml.Linq.XElement other;
@@ -100,20 +100,18 @@ namespace Dk.Zentevia.Tax.SAPro
             // log folder are applied.
             if (person == null) return;
 
-            AppendOrUpdateProperties(_properties, ToDictionayWithLowerKeys(person));
+            AppendOrUpdateProperties(_properties, ToDictionaryWithLowerKeys(person));
 
             if (other != null) {
                 // The co-owner's attributes get an "other_" prefix so they never overwrite the
                 // chosen person's keys of the same name.
-                var otherDict = ToDictionayWithLowerKeys(other).ToDictionary(kv => ("other_" + kv.Key), x => x.Value);     // Expose other "interessenter"
+                var otherDict = ToDictionaryWithLowerKeys(other).ToDictionary(kv => Const.OtherPersonPrefix + kv.Key, x => x.Value);     // Expose other "interessenter"
                 AppendOrUpdateProperties(_properties, otherDict);
             }
 
-            var logpath = "logpath".ToLower();
-            if (!_properties.TryGetValue(logpath, out var logFolder)) return;
+            if (!_properties.TryGetValue(Const.ParamLogpath, out var logFolder)) return;
 
-            var cpr = "cpr".ToLower();
-            if (!_properties.TryGetValue(cpr, out var cprString)) return;
+            if (!_properties.TryGetValue(Const.ParamCpr, out var cprString)) return;
 
             // With logpath "C:\logs" and cpr "123", the folder becomes "C:\logs\123"; logpath is
             // replaced so later consumers write into the per-person folder.
@@ -122,7 +120,7 @@ namespace Dk.Zentevia.Tax.SAPro
             if (!_fileSystem.DirectoryExists(personLogFolder))
                 _fileSystem.CreateDirectory(personLogFolder);
 
-            _properties[logpath] = personLogFolder;
+            _properties[Const.ParamLogpath] = personLogFolder;
         }
     }
 }

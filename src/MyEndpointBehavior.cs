@@ -33,14 +33,11 @@ namespace Dk.Zentevia.Tax.SAPro
 
         public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
-            var inspector = _clientMessageInspector;
             // LogName is copied when WCF applies the behavior, so a later change to LogName does
             // not reach the inspector. The same inspector instance takes the name of whichever
             // endpoint applied it last.
-            inspector.LogName = LogName;
-            // The cast throws InvalidCastException if the injected inspector does not also
-            // implement IClientMessageInspector.
-            clientRuntime.MessageInspectors.Add((IClientMessageInspector)inspector);
+            _clientMessageInspector.LogName = LogName;
+            clientRuntime.MessageInspectors.Add(_clientMessageInspector);
         }
     }
 }

@@ -78,15 +78,15 @@ namespace Dk.Zentevia.Tax.SAPro
             const string eMsg = "ATTRIBUTE without value found.";
             // This is an iterator, so these exceptions surface on the first enumeration, not when
             // the method is called.
-            var mustNotReachHere = attributeElement.Attribute(Const.XmlAttributValue)?.Value ?? throw new System.InvalidOperationException(eMsg);
-            var attributeName = Const.AttrFieldIndentifier + (attributeElement.Attribute(Const.XmlAttributName)?.Value ??
+            var attributeValue = attributeElement.Attribute(Const.XmlAttributValue)?.Value ?? throw new System.InvalidOperationException(eMsg);
+            var attributeName = Const.AttrFieldIdentifier + (attributeElement.Attribute(Const.XmlAttributName)?.Value ??
                                                               throw new System.InvalidOperationException($"unnamed attribute: {attributeElement}"));
             // Example: "[(a,b,F),(c,d,G)]" is trimmed to "a,b,F),(c,d,G", split into rows "a,b,F"
             // and "c,d,G", and each row is then parsed as CSV with quoted fields.
-            var isFormattedForExcel = mustNotReachHere.StartsWith("[(") && mustNotReachHere.EndsWith(")]");
+            var isFormattedForExcel = attributeValue.StartsWith("[(") && attributeValue.EndsWith(")]");
             if (isFormattedForExcel)
             {
-                var fs = mustNotReachHere.TrimStart('[', '(', ' ').TrimEnd(']', ')', ' ');
+                var fs = attributeValue.TrimStart('[', '(', ' ').TrimEnd(']', ')', ' ');
                 var parsedFields = new List<string[]>();
                 using (var s = ToStream(
                     fs.Split(new[] { "),(" }, System.StringSplitOptions.RemoveEmptyEntries)
@@ -112,7 +112,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
             else
             {
-                var attrElement = AsXVirtualField(attributeName, mustNotReachHere);
+                var attrElement = AsXVirtualField(attributeName, attributeValue);
                 yield return attrElement;
             }
         }

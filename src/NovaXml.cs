@@ -678,21 +678,21 @@ namespace Dk.Zentevia.Tax.SAPro
                 return indexOf;
             }
 
-            int indexOfDotOrComma2 = indexOfDotOrComma(keyMagnus);
+            int separatorIndex = indexOfDotOrComma(keyMagnus);
 
             // Only FORM elements under Data elements are searched.
-            var eliste = novaXDocument.Descendants(DataXName).ToList();
+            var dataElements = novaXDocument.Descendants(DataXName).ToList();
 
-            string form = GetForm(indexOfDotOrComma2, keyMagnus);
+            string form = GetForm(separatorIndex, keyMagnus);
 
             XElement xForm =
-                eliste.Descendants("FORM")
+                dataElements.Descendants("FORM")
                         .Where(e => e.Attribute("name")?.Value == form)
                         .SingleOrDefault();
 
             if (xForm == null) return null;
 
-            string field = GetField(indexOfDotOrComma2, keyMagnus, valgtPerson);
+            string field = GetField(separatorIndex, keyMagnus, valgtPerson);
 
             XElement xFelt = xForm.Descendants("FIELD").SingleOrDefault(e => e.Attribute("name")?.Value == field);
             return xFelt;

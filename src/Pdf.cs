@@ -37,7 +37,7 @@ namespace Dk.Zentevia.Tax.SAPro
         private readonly Font _h1Font = FontFactory.GetFont(Calibri, 14, Font.BOLD | Font.UNDERLINE);
         private readonly Font _h2Font = FontFactory.GetFont(Calibri, 12, Font.BOLD | Font.UNDERLINE);
 
-        private readonly Font _h2Fontx = FontFactory.GetFont(Calibri, 12, Font.BOLD);
+        private readonly Font _h2FontNotUnderlined = FontFactory.GetFont(Calibri, 12, Font.BOLD);
 
         private readonly Font _h3Font = FontFactory.GetFont(Calibri, 10, Font.BOLD);
 
@@ -201,10 +201,10 @@ namespace Dk.Zentevia.Tax.SAPro
         /// </summary>
         private static readonly Dictionary<RapportType, string> RapportTypeHeaders = new Dictionary<RapportType, string>
         {
-            { RapportType.KanIndberettesTilvalgt, "1. Oplysninger, der indberettes elektronisk" },
-            { RapportType.KanIndberettesFravalgt, "2. Supplerende oplysninger, der evt. KAN indberettes" },
-            { RapportType.FeltLaast, "3. Oplysninger, der IKKE KAN indberettes elektronisk, fordi de er 'feltlåste'" },
-            { RapportType.KanIkkeIndberettes, "4. Oplysninger, der IKKE KAN indberettes elektronisk, fordi de pt. ikke er omfattet af SA Pro-løsningen (Disse må indberettes via TastSelv eller på papirblanket)" }
+            { RapportType.KanIndberettesTilvalgt, OplysningerIndberettesElektronisk1 },
+            { RapportType.KanIndberettesFravalgt, SupplerendeOplysninger2 },
+            { RapportType.FeltLaast, LaasteOplysninger3 },
+            { RapportType.KanIkkeIndberettes, IkkeOmfattetSaPro4 }
         };
 
         /// <summary>
@@ -298,13 +298,12 @@ namespace Dk.Zentevia.Tax.SAPro
             var header = new PdfPTable(1) { WidthPercentage = 100 };
             header.SetWidths(new float[] { 100 });
 
-            var headerCell = new PdfPCell(new Phrase(overskrift, _h2Fontx)) { HorizontalAlignment = Element.ALIGN_LEFT };
+            var headerCell = new PdfPCell(new Phrase(overskrift, _h2FontNotUnderlined)) { HorizontalAlignment = Element.ALIGN_LEFT };
             headerCell.BorderWidth = 0;
             // A gray level of 150 on the 0 to 255 scale gives a medium-gray band behind the
             // section title.
             headerCell.BackgroundColor = new GrayColor(150); // 0=Black, 255=White
-            var cell = headerCell;
-            header.AddCell(cell);
+            header.AddCell(headerCell);
 
             _pdfdoc.Add(header);
 
@@ -322,7 +321,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
                 // One heading paragraph is shared by all skemaer of the group. AddTable prints it
                 // at most once.
-                var headingParagraph = new Paragraph(skemaGruppeNavn, _h2Fontx);
+                var headingParagraph = new Paragraph(skemaGruppeNavn, _h2FontNotUnderlined);
 
                 foreach (var skema in skemaer)
                     AddTable(skemaFeltVisibility, skema, headingParagraph);

@@ -118,9 +118,9 @@ namespace Dk.Zentevia.Tax.SAPro
             {
                 switch (selectedView)
                 {
-                    case "indberetning":
+                    case Const.IndberetningView:
                         return GetInstance<IndberetWindow>();
-                    case "afstemning":
+                    case Const.AfstemningView:
                         return GetInstance<AfstemningWindow>();
                     default:
                         return GetInstance<IndberetWindow>();
@@ -140,7 +140,7 @@ namespace Dk.Zentevia.Tax.SAPro
 
             var args = _container.GetInstance<ICommandlineArgs>();
 
-            var testRequest = args["testrequest"] == Const.TrueLowered;
+            var testRequest = args[Const.ParamTestRequest] == Const.TrueLowered;
             try
             {
                 _container.Verify();
@@ -152,7 +152,7 @@ namespace Dk.Zentevia.Tax.SAPro
                 }
                 else
                 {
-                    var view = args["View"];
+                    var view = args[Const.ParamView];
 
                     var window = ResolveWindow(view);
 
@@ -226,7 +226,7 @@ namespace Dk.Zentevia.Tax.SAPro
                 }
 
                 var commandlineArgs = container.GetInstance<ICommandlineArgs>();
-                testRequest = commandlineArgs["testrequest"] == Const.TrueLowered;
+                testRequest = commandlineArgs[Const.ParamTestRequest] == Const.TrueLowered;
 
                 // The chain also sets up the log. The test window's short command line ("Vis XML")
                 // is judged by TestCommandlineValidator in MainXmlPresenter instead.

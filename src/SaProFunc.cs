@@ -12,18 +12,18 @@ namespace Dk.Zentevia.Tax.SAPro
         /// Returns false after logging and showing the error, so callers only need to stop on
         /// false; the dialog blocks until dismissed.
         /// </summary>
-        public static Boolean CheckFileEksist(String filename)
+        public static Boolean CheckFileExists(String filename)
         {
-            var fileEksist = File.Exists(filename);
+            var fileExists = File.Exists(filename);
 
-            if (!fileEksist)
+            if (!fileExists)
             {
                 var error = "Følgende fil blev ikke fundet: " + filename;
                 Log.Error(error);
                 MyMessageBox.Show(error, "Manglende programfil", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
 
-            return fileEksist;
+            return fileExists;
         }
 
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -20,7 +20,7 @@ namespace Dk.Zentevia.Tax.SAPro
         internal string CompileOnNetVersion => _asmImageRuntimeVersion;
         internal string RunningOnNetVersion => _version.ToString();
 
-        public void CheckDotVersion()
+        public void CheckDotNetVersion()
         {
             var asm = Assembly.GetExecutingAssembly();
             _asmImageRuntimeVersion = asm.ImageRuntimeVersion;
@@ -30,7 +30,7 @@ namespace Dk.Zentevia.Tax.SAPro
         void Init()
         {
             _log.Debug(@"reading the .net version");
-            CheckDotVersion();
+            CheckDotNetVersion();
             
             if (ShouldForceSetSecurityProtocol())
             {

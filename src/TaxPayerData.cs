@@ -11,18 +11,18 @@ namespace Dk.Zentevia.Tax.SAPro
     /// </summary>
     internal class TaxPayerData : ITaxPayerData
     {
-        private readonly XDocument _taxpayerTaxPayerXDocument;
+        private readonly XDocument _taxPayerXDocument;
 
         public TaxPayerData(XDocument taxpayerDocument)
         {
-            _taxpayerTaxPayerXDocument = taxpayerDocument ?? throw new ArgumentNullException(nameof(taxpayerDocument));
+            _taxPayerXDocument = taxpayerDocument ?? throw new ArgumentNullException(nameof(taxpayerDocument));
         }
 
         /// <summary>
         /// The same document instance given to the constructor, so edits through it show up in
         /// Skemaer.
         /// </summary>
-        public XDocument TaxPayerXDocument => _taxpayerTaxPayerXDocument;
+        public XDocument TaxPayerXDocument => _taxPayerXDocument;
 
         /// <summary>
         /// Hent en bestemt skema fra modellen. Null hvis den ikke eksisterer eller data er ugyldigt.
@@ -39,6 +39,6 @@ namespace Dk.Zentevia.Tax.SAPro
         /// <summary>
         /// Alle skemaer fra indlæst skatteydermodel
         /// </summary>
-        public IEnumerable<XElement> Skemaer => _taxpayerTaxPayerXDocument.Descendants("Skema");
+        public IEnumerable<XElement> Skemaer => _taxPayerXDocument.Descendants("Skema");
     }
 }

@@ -31,8 +31,8 @@ namespace Dk.Zentevia.Tax.SAPro {
         /// </summary>
         public XDocument Template {
             get {
-                var sapropath = _args["layout"];
-                var doc = _fileSystem.LoadXDocFromFile(sapropath);
+                var layoutPath = _args["layout"];
+                var doc = _fileSystem.LoadXDocFromFile(layoutPath);
 
                 CheckTemplateData(doc, _settingsAdapter);
 
@@ -70,8 +70,8 @@ namespace Dk.Zentevia.Tax.SAPro {
         }
 
         private static IEnumerable<XElement> CheckTemplateData(XContainer templateLayout, ISettingsAdapter settingsAdapter) {
-            void CheckOioNames(List<XElement> flter) {
-                foreach (var felt in flter) {
+            void CheckOioNames(List<XElement> felter) {
+                foreach (var felt in felter) {
                     // SingleOrDefault throws if one felt has more than one OIONavn ending in
                     // CountryIdentificationCode. A single match is only logged and does not stop
                     // validation.
@@ -138,8 +138,8 @@ namespace Dk.Zentevia.Tax.SAPro {
                     .GroupBy(m => m.Element(novaId)?.Value)
                     .Where(g => g.Count() > 1).Select(g => g.Key).ToList();
                 if (duplicateNovaIds.Any()) {
-                    var fdsl = "Keys: " + string.Join(";", duplicateNovaIds);
-                    throw new InvalidOperationException($"Duplicate keys in  found in xml {fdsl}");
+                    var duplicateKeys = "Keys: " + string.Join(";", duplicateNovaIds);
+                    throw new InvalidOperationException($"Duplicate keys in  found in xml {duplicateKeys}");
                 }
 
                 // Maps Id to NovaId. Ids are already unique at this point, so no duplicate-key

@@ -27,9 +27,8 @@ namespace Dk.Zentevia.Tax.SAPro
             {
                 validationErrors.Add(new ValidationError("Folder not found " + testLogPath));
             }
-            var production = args["production"].ToLower() == Const.TrueLowered;
-            var notUsedKeys = new List<string>{"logpath", "production", "testrequest", "certificate"};
-            var excessKeys = args.ToDictionary().Keys.Except(notUsedKeys).ToArray();
+            var knownKeys = new List<string>{"logpath", "production", "testrequest", "certificate"};
+            var excessKeys = args.ToDictionary().Keys.Except(knownKeys).ToArray();
             var s = string.Join(";", excessKeys);
             if (s.Length > 0)
             {

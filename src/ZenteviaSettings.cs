@@ -41,12 +41,12 @@ namespace Dk.Zentevia.Tax.SAPro
             }
             void LoadZenteviaSettings(IFileSystem fs)
             {
-                const string Wkscconfig = "Zentevia.config";
+                const string ConfigFileName = "Zentevia.config";
                 const string Setting = "setting";
                 // If the file is missing, the defaults stay in place.
-                if (fs.FileExists(Wkscconfig))
+                if (fs.FileExists(ConfigFileName))
                 {
-                    var settings = fs.LoadXDocFromFile(Wkscconfig).Descendants(Setting).ToList();
+                    var settings = fs.LoadXDocFromFile(ConfigFileName).Descendants(Setting).ToList();
                     _settings.Clear();
                     _settings.AddRange(settings);
                     {
@@ -77,9 +77,9 @@ namespace Dk.Zentevia.Tax.SAPro
         {
             get
             {
-                const string PathName = nameof(LogFileViewerPath);
+                const string SettingName = nameof(LogFileViewerPath);
 
-                return FindValueOrEmptyString(PathName);
+                return FindValueOrEmptyString(SettingName);
             }
         }
 
@@ -87,8 +87,8 @@ namespace Dk.Zentevia.Tax.SAPro
         {
             get
             {
-                const string PathName = nameof(FilterCertificatesByNotContainingInIssuer);
-                return FindValueOrEmptyString(PathName);
+                const string SettingName = nameof(FilterCertificatesByNotContainingInIssuer);
+                return FindValueOrEmptyString(SettingName);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Dk.Zentevia.Tax.SAPro.Io
         public bool Start(string argument) =>
             string.IsNullOrWhiteSpace(_exeFilePath) ? Start(argument, "") : Start(_exeFilePath, argument);
 
-        public bool StartExecuteable() => Start(_exeFilePath, _arguments);
+        public bool StartExecutable() => Start(_exeFilePath, _arguments);
 
         public void SetExeFilePath(string exeFilePath) => _exeFilePath = exeFilePath ?? "";
 

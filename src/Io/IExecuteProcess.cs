@@ -11,7 +11,7 @@ namespace Dk.Zentevia.Tax.SAPro.Io
         /// Returns whether the process started.
         /// </summary>
         bool Start(string argument);
-        bool StartExecuteable();
+        bool StartExecutable();
         void SetExeFilePath(string exeFilePath);
         void SetArguments(string arguments);
         void SetWindowStyle(ProcessWindowStyle style);

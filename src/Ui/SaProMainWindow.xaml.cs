@@ -273,8 +273,8 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         {
             Log.Debug(@"ParseData (MainWindow)");
 
-            if (!SaProFunc.CheckFileEksist(_info.GeneralLayoutFilePath) ||
-                !SaProFunc.CheckFileEksist(_info.ResultatXmlFilePath))
+            if (!SaProFunc.CheckFileExists(_info.GeneralLayoutFilePath) ||
+                !SaProFunc.CheckFileExists(_info.ResultatXmlFilePath))
             {
                 Log.Error("ParseData, files NOT OK");
                 return false;
