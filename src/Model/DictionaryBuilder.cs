@@ -32,10 +32,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             // When no FeltNr exists anywhere, IdFelt is left as it was.
             if (templateLayout.Descendants("FeltNr").Any())
             {
-                IEnumerable<XElement> query2 = templateLayout.Descendants("Felt").Where(c => c.Descendants("FeltNr").Any());
+                IEnumerable<XElement> felterWithFeltNr = templateLayout.Descendants("Felt").Where(c => c.Descendants("FeltNr").Any());
                 // Ids were checked for uniqueness above, so ToDictionary cannot fail on a repeated
                 // key here.
-                feltCreater.IdFelt = query2.ToDictionary(m => m.Element("Id").Value, m => m.Element("FeltNr").Value);
+                feltCreater.IdFelt = felterWithFeltNr.ToDictionary(m => m.Element("Id").Value, m => m.Element("FeltNr").Value);
             }
         }
 
@@ -47,9 +47,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 
         private static IEnumerable<XElement> FillIdRubrikAllAndSanityCheckData(XDocument templateLayout, ISettingsAdapter settingsAdapter, string novaId)
         {
-            var arr2 = templateLayout.Descendants("Felt").ToList();
+            var felter = templateLayout.Descendants("Felt").ToList();
             // A Felt without an Id element throws NullReferenceException here, outside any catch.
-            var dupliKeys = arr2.GroupBy(m => m.Element("Id").Value).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
+            var dupliKeys = felter.GroupBy(m => m.Element("Id").Value).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
             if (dupliKeys.Any())
             {
                 string dupliKeysStr = string.Join(";", dupliKeys);
@@ -59,7 +59,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             {
                 // Only this call's exceptions matter; the dictionary is discarded. Ids are unique
                 // by now, so a failure means a Felt without an OIOType element.
-                arr2.ToDictionary(m => m.Element("Id").Value, m => m.Element("OIOType").Value);
+                felter.ToDictionary(m => m.Element("Id").Value, m => m.Element("OIOType").Value);
             }
             catch (Exception)
             {
@@ -67,7 +67,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             }
             try
             {
-                arr2.ToDictionary(m => m.Element("Id").Value, m => m.Element("Rubrik").Value);
+                felter.ToDictionary(m => m.Element("Id").Value, m => m.Element("Rubrik").Value);
             }
             catch (Exception)
             {
@@ -76,21 +76,21 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             try
             {
                 Log.Debug("Loadlayout: mappingXmlField: " + novaId);
-                var arr2xDuplicates = RemoveFelterWithNovaIdWithEmptyValues(arr2, novaId).ToList();
+                var felterWithNovaId = RemoveFelterWithNovaIdWithEmptyValues(felter, novaId).ToList();
 
                 // Copied to an array once, so each Contains check does not re-enumerate the
                 // settings.
                 var allowedDuplicates = settingsAdapter.AllowedDuplicateEntries.ToArray();
                 // Allowed duplicate values are removed before grouping, so only other repeated
                 // NovaId values are reported.
-                var keys = arr2xDuplicates.Where(x=> !allowedDuplicates.Contains(x.Element(novaId)?.Value))
+                var keys = felterWithNovaId.Where(x=> !allowedDuplicates.Contains(x.Element(novaId)?.Value))
                     .GroupBy(m => m.Element(novaId)?.Value).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
                 if (keys.Any())
                 {
                     string keysStr = "Keys: " + string.Join(";", keys);
                     throw new InvalidOperationException("Duplicate keys in  found in xml " + keysStr);
                 }
-                arr2xDuplicates.ToDictionary(m => m.Element("Id").Value, m => m.Element(novaId).Value);
+                felterWithNovaId.ToDictionary(m => m.Element("Id").Value, m => m.Element(novaId).Value);
             }
             catch (NullReferenceException)
             {
@@ -98,7 +98,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 Mess.DebugShow("En klovn har fucket up mappingfilen (Id, ClassicId, NovaId) ");
             }
 
-            return arr2;
+            return felter;
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         public ISkatteyderData BuildDomainModel(XDocument templateLayout, INovaXml novaXml)
         {
             // Single throws if the template has no SkemaGruppe with this name, or more than one.
-            XElement SkemagGruppeByName(XContainer container, string name)
+            XElement SkemaGruppeByName(XContainer container, string name)
             {
                 return container.Descendants("SkemaGruppe").Single(x => x.Attribute("name")?.Value == name);
             }
@@ -56,7 +56,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 
             // The Danish group is always handled first and separately; its Skemas never go through
             // the name lookup below.
-            BuildDanskeIndkomsterOgFradrag(SkemagGruppeByName(templateLayout, "Danske indkomster og fradrag"), novaXml, _person);
+            BuildDanskeIndkomsterOgFradrag(SkemaGruppeByName(templateLayout, "Danske indkomster og fradrag"), novaXml, _person);
             // ToList is needed because build actions remove or replace Skema elements, and
             // changing the XML tree while lazily enumerating Descendants would skip or repeat
             // nodes.
@@ -110,7 +110,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// <summary>
         /// Only the group element is passed on; the tax data and person are not used here.
         /// </summary>
-        private void BuildDanskeIndkomsterOgFradrag(XElement skemaGruppe, INovaXml novaNovaXml, int person)
+        private void BuildDanskeIndkomsterOgFradrag(XElement skemaGruppe, INovaXml novaXml, int person)
         {
             _domainModelService.AddDanskeIndkomsterOgFradrag(skemaGruppe);
         }
@@ -118,12 +118,12 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// <summary>
         /// This Skema is not built: it is removed from the template so it never reaches the model.
         /// </summary>
-        private void BuildAndenUdenlandskIndkomst(XElement skemaByName, INovaXml novaNovaXml, int person)
+        private void BuildAndenUdenlandskIndkomst(XElement skemaByName, INovaXml novaXml, int person)
         {
             skemaByName.Remove();
         }
 
-        private void BuildInternationalOrganisation(XElement skemaByName, INovaXml novaNovaXml, int person)
+        private void BuildInternationalOrganisation(XElement skemaByName, INovaXml novaXml, int person)
         {
             skemaByName.Remove();
         }
@@ -132,11 +132,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// Each tax element gets its own copy of the template; nextId goes into the Skema name,
         /// e.g. "Renter og formue 2" for the second element, and into the field ids.
         /// </summary>
-        private void BuildRenterOgFormue(XElement skemaByName, INovaXml novaNovaXml, int person)
+        private void BuildRenterOgFormue(XElement skemaByName, INovaXml novaXml, int person)
         {
-            var list = novaNovaXml.RenterOgFormue.ToList();
+            var list = novaXml.RenterOgFormue.ToList();
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: skemaByName,
+                templateSkema: skemaByName,
                 taxElements: list,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -150,13 +150,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 });
         }
 
-        private void BuildAktierOgInvesteringsbeviser(XElement skemaByName, INovaXml novaNovaXml, int person)
+        private void BuildAktierOgInvesteringsbeviser(XElement skemaByName, INovaXml novaXml, int person)
         {
-            var list = novaNovaXml.AktierOgInvesteringsbeviser.ToList();
+            var list = novaXml.AktierOgInvesteringsbeviser.ToList();
              // The empty third argument to UpdateId means the ids carry no extra key for this form
              // type.
              _skemaProcessor.ProcessSkema(
-                skemaGruppe: skemaByName,
+                templateSkema: skemaByName,
                 taxElements: list,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -173,18 +173,18 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 
 
 
-        private void BuildUdenlandskPension(XElement skemaByName, INovaXml novaNovaXml, int person)
+        private void BuildUdenlandskPension(XElement skemaByName, INovaXml novaXml, int person)
         {
             skemaByName.Remove();
         }
 
-        private void BuildUdenlandskLoen(XElement loenSkema, INovaXml novaNovaXml, int person)
+        private void BuildUdenlandskLoen(XElement loenSkema, INovaXml novaXml, int person)
         {
             // Unlike the lists above, the sequence is passed without ToList, so it is enumerated
             // as ProcessSkema reads it.
-            var list = novaNovaXml.UdenlandskeLoenindkomster;
+            var list = novaXml.UdenlandskeLoenindkomster;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: loenSkema,
+                templateSkema: loenSkema,
                 taxElements: list,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -202,7 +202,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         {
             var taxElements = novaXml.EjendomIUdlandet;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: ejendomIUdlandetSkema,
+                templateSkema: ejendomIUdlandetSkema,
                 taxElements: taxElements,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -221,13 +221,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 });
         }
 
-        private void BuildUdenlandskVirksomhed(XElement udenlandskVirksomhedSkema, INovaXml novaNovaXml, int person)
+        private void BuildUdenlandskVirksomhed(XElement udenlandskVirksomhedSkema, INovaXml novaXml, int person)
         {
             // Reads the same UdenlandskIndkomstOgFradrag source as the foreign income Skema, so
             // both forms get one copy per element of that list.
-            var list = novaNovaXml.UdenlandskIndkomstOgFradrag.ToList();
+            var list = novaXml.UdenlandskIndkomstOgFradrag.ToList();
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: udenlandskVirksomhedSkema,
+                templateSkema: udenlandskVirksomhedSkema,
                 taxElements: list,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -241,11 +241,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 });
         }
 
-        private void BuildUdenlandskIndkomstOgFradrag(XElement udenlandskIndkomstOgFradragSkema, INovaXml novaNovaXml, int person)
+        private void BuildUdenlandskIndkomstOgFradrag(XElement udenlandskIndkomstOgFradragSkema, INovaXml novaXml, int person)
         {
-            var list = novaNovaXml.UdenlandskIndkomstOgFradrag.ToList();
+            var list = novaXml.UdenlandskIndkomstOgFradrag.ToList();
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: udenlandskIndkomstOgFradragSkema,
+                templateSkema: udenlandskIndkomstOgFradragSkema,
                 taxElements: list,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -260,11 +260,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         }
 
        
-        private void BuildVirksomhed(XElement virksomhedSkema, INovaXml novaNovaXml, int person)
+        private void BuildVirksomhed(XElement virksomhedSkema, INovaXml novaXml, int person)
         {
-            var taxElements = novaNovaXml.Virksomhed;
+            var taxElements = novaXml.Virksomhed;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: virksomhedSkema,
+                templateSkema: virksomhedSkema,
                 taxElements: taxElements,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -283,11 +283,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         }
 
 
-        private void BuildServicefradrag(XElement servicefradragSkema, INovaXml novaNovaXml, int person)
+        private void BuildServicefradrag(XElement servicefradragSkema, INovaXml novaXml, int person)
         {
-            var taxElements = novaNovaXml.Servicefradrag;
+            var taxElements = novaXml.Servicefradrag;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: servicefradragSkema,
+                templateSkema: servicefradragSkema,
                 taxElements: taxElements,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -300,11 +300,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 });
         }
         
-        private void BuildRenteudgift(XElement renteudgiftSkema, INovaXml novaNovaXml, int person)
+        private void BuildRenteudgift(XElement renteudgiftSkema, INovaXml novaXml, int person)
         {
-            var taxElements = novaNovaXml.RenteudgifterAfAndenGaeld;
+            var taxElements = novaXml.RenteudgifterAfAndenGaeld;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: renteudgiftSkema,
+                templateSkema: renteudgiftSkema,
                 taxElements: taxElements,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -321,7 +321,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         {
             var taxElements = novaXml.Underholdsbidrag;
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: bidragSkema,
+                templateSkema: bidragSkema,
                 taxElements: taxElements,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {
@@ -343,7 +343,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         {
             var ejendom = novaXml.Ejendom.ToList();
             _skemaProcessor.ProcessSkema(
-                skemaGruppe: ejendomSkema,
+                templateSkema: ejendomSkema,
                 taxElements: ejendom,
                 skemaBuilder: (skemaTemplate, taxElement, nextId) =>
                 {

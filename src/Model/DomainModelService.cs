@@ -231,11 +231,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 			var guid = System.Guid.NewGuid();
 			skemaOrSkemaGruppe.Add(new XAttribute("SaProId", guid));
 			var xmlAttributName = skemaOrSkemaGruppe.Attribute("name")?.Value ?? throw new InvalidOperationException("XmlAttributName");
-			var navn = xmlAttributName;
 			var gruppe = skemaOrSkemaGruppe.Attribute("SkemaGruppe")?.Value ?? "";
 			skema.SetParentName(gruppe);
 			skema.SetId(guid);
-			skema.SetName(navn);
+			skema.SetName(xmlAttributName);
 		}
 
 		internal void AddFelterForSkema(ISkema skema, XElement xSkema, Func<string, XElement> singleTaxElementByKey)

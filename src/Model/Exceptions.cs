@@ -13,11 +13,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             return new Exception(message);
         }
 
-        public static NotImplementedException NotImplementedException(string domainDataPresenterName)
+        public static NotImplementedException NotImplementedException(string message)
         {
             // Throws at once instead of returning, so a "throw" written at the call site is never
             // reached.
-            throw new NotImplementedException(domainDataPresenterName);
+            throw new NotImplementedException(message);
         }
     }
 }

@@ -179,20 +179,20 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// </summary>
         internal static Felt BuildNullFelt(IXFelt xFelt)
         {
-            return Felt.CreateAndInitializeFeltFromXFelt(xFelt, ValidForApp: false);
+            return Felt.CreateAndInitializeFeltFromXFelt(xFelt, validForApp: false);
         }
 
-        private void SetRettetFromLandekodeOrDefault(Felt felt, string sngleFieldValue)
+        private void SetRettetFromLandekodeOrDefault(Felt felt, string feltValue)
         {
             // Values shorter than two characters are kept unchanged; longer ones are cut to their
             // first two characters, upper-cased, e.g. "dk" -> "DK", "deu" -> "DE".
-            if (string.IsNullOrEmpty(sngleFieldValue) || sngleFieldValue.Length < 2)
+            if (string.IsNullOrEmpty(feltValue) || feltValue.Length < 2)
             {
-                felt.SetRettet(sngleFieldValue);
+                felt.SetRettet(feltValue);
                 return;
             }
             //Convert to upper 
-            var chars = sngleFieldValue.ToCharArray();
+            var chars = feltValue.ToCharArray();
             chars[0] = Char.ToUpper(chars[0]);
             chars[1] = Char.ToUpper(chars[1]);
             felt.SetRettet(chars[0].ToString() + chars[1].ToString());
@@ -202,10 +202,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// Only the exact text "0" and any casing of "false" map to Nej here; e.g. "0.0" or "nej"
         /// give Ja. Empty cannot reach this, since BuildFelt returns first.
         /// </summary>
-        private void SetRettetForFelt131(Felt felt, string sngleFieldValue)
+        private void SetRettetForFelt131(Felt felt, string feltValue)
         {
             // Anything but empty, false or 0 = Ja, otherwise Nej
-            if (sngleFieldValue != "" && (sngleFieldValue.ToLower() != "false" && sngleFieldValue != "0"))
+            if (feltValue != "" && (feltValue.ToLower() != "false" && feltValue != "0"))
             {
                 felt.SetRettet("Ja");
                 return;
@@ -213,10 +213,10 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             felt.SetRettet("Nej");
         }
 
-        private void SetRettetFromBoolValueOrDefault(Felt felt, string sngleFieldValue)
+        private void SetRettetFromBoolValueOrDefault(Felt felt, string feltValue)
         {
             // true = Ja, false = Nej, otherwise the value as it is
-            switch (sngleFieldValue)
+            switch (feltValue)
             {
                 case "True":
                 case "true":
@@ -227,16 +227,16 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                     felt.SetRettet("Nej");
                     break;
                 default:
-                    felt.SetRettet(sngleFieldValue);
+                    felt.SetRettet(feltValue);
                     break;
             }
         }
 
-        private string ConvertAbToJaNejOrDefault(string sngleFieldValue)
+        private string ConvertAbToJaNejOrDefault(string feltValue)
         {
             // Case-insensitive: "a" -> Ja, "b" -> Nej; any other value is returned in its original
             // casing.
-            var abValue = sngleFieldValue?.ToUpperInvariant() ?? "";
+            var abValue = feltValue?.ToUpperInvariant() ?? "";
             if (abValue == "A")
             {
                 return "Ja";
@@ -245,7 +245,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             {
                 return "Nej";
             }
-            return sngleFieldValue;
+            return feltValue;
         }
 
     }

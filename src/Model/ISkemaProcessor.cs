@@ -16,6 +16,6 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         /// The factory receives a template element, a source element and an index, and returns the
         /// element to add; the result is an Int32 count.
         /// </summary>
-        Int32 ProcessSkema(XElement skemaGruppe, IEnumerable<XElement> taxElements, Func<XElement, XElement, Int32, XElement> skemaBuilder);
+        Int32 ProcessSkema(XElement templateSkema, IEnumerable<XElement> taxElements, Func<XElement, XElement, Int32, XElement> skemaBuilder);
     }
 }

@@ -9,11 +9,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 {
     internal class LogPathResolver : ILogPathResolver
     {
-        private readonly List<string> _winMessages;
+        private readonly List<string> _errorMessages;
 
         public LogPathResolver()
         {
-            _winMessages = new List<string>();
+            _errorMessages = new List<string>();
         }
 
         public LogPathResolveResult ResolveLogPath(ICommandlineArgs args)
@@ -55,7 +55,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                         var error = "Der er problemer med at tilgå/oprette logfilen " + logPathResult + logPath;
                         Log.Info("*******************************************************************************");	
                         Log.Error(error);
-                        _winMessages.Add(error);
+                        _errorMessages.Add(error);
                     }
                 }
             }
@@ -79,13 +79,12 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 logPathResult = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 logPathResult = Path.Combine(logPathResult, "Nordlys Software");
                 logPathResult = Path.Combine(logPathResult, "SAPro");
-                var m = "Logpath tom, burde ikke opstå! Nu sat til: " + logPathResult;
-                message = m;
-                Log.Info(m);
+                message = "Logpath tom, burde ikke opstå! Nu sat til: " + logPathResult;
+                Log.Info(message);
             }
             // Messages accumulate over every call on this instance; ToArray returns a copy of
             // them.
-            return new LogPathResolveResult(logPathResult, message, _winMessages.ToArray());
+            return new LogPathResolveResult(logPathResult, message, _errorMessages.ToArray());
         }
         
         internal static string TrimCrLf(string value)

@@ -70,7 +70,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         internal const string SystemBoolean = "System.Boolean";
         internal const string SystemDateTime = "System.DateTime";
         internal const string SystemDouble = "System.Double";
-        internal const string SystemIn32 = "System.Int32";
+        internal const string SystemInt32 = "System.Int32";
 
         /// <summary>
         /// Exact full names only; nullable forms such as Nullable of Decimal are not counted as
@@ -83,7 +83,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             SystemBoolean,
             SystemDateTime,
             SystemDouble,
-            SystemIn32
+            SystemInt32
         };
 
 

@@ -28,34 +28,34 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             {
                 // Matches "Periode" by local name in any namespace. Two or more such descendants
                 // throw.
-                XElement kvalifikator = _periodeStruktur.Descendants().SingleOrDefault(x => x.Name.LocalName == "Periode");
+                XElement periode = _periodeStruktur.Descendants().SingleOrDefault(x => x.Name.LocalName == "Periode");
 
-                if (kvalifikator == null)
+                if (periode == null)
                     return "";
 
                 // A missing, unparsable, zero or negative year does not stop here; the remaining
                 // period forms are tried next. The order of the checks decides which form wins
                 // when more than one is present.
-                int? year = Numbers.ConvertToInt(kvalifikator.Element(Ns.DatoTidMaalNs + Ns.AarIdentifikator)?.Value);
+                int? year = Numbers.ConvertToInt(periode.Element(Ns.DatoTidMaalNs + Ns.AarIdentifikator)?.Value);
                 if (year > 0) return year.ToString();
 
-                var aarKvartal = kvalifikator.Element(Ns.PersonSkatNsWs + Ns.AarKvartal);
+                var aarKvartal = periode.Element(Ns.PersonSkatNsWs + Ns.AarKvartal);
                 if (aarKvartal != null) return new AarKvartal(aarKvartal).ToString();
 
-                var aarMaaned = kvalifikator.Element(Ns.PersonSkatNsWs + Ns.AarMaaned);
+                var aarMaaned = periode.Element(Ns.PersonSkatNsWs + Ns.AarMaaned);
                 if (aarMaaned != null) return new AarMaaned(aarMaaned).ToString();
 
-                var datoPeriode = kvalifikator.Element(Ns.PersonSkatNsWs + Ns.DatoPeriode);
+                var datoPeriode = periode.Element(Ns.PersonSkatNsWs + Ns.DatoPeriode);
                 if (datoPeriode != null) return new DatoPeriode(datoPeriode).ToString();
 
-                var aarraekke = kvalifikator.Element(Ns.PersonSkatNsWs + Ns.Aarraekke);
+                var aarraekke = periode.Element(Ns.PersonSkatNsWs + Ns.Aarraekke);
                 if (aarraekke != null) return new Aarraekke(aarraekke).ToString();
 
-                var safDato = kvalifikator.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeDato);
-                if (safDato != null)
+                var periodeDato = periode.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeDato);
+                if (periodeDato != null)
                 {
                     // The date is reformatted as ISO, for example 2021-03-31; an unreadable one gives "".
-                    return Dates.DateTimeOrNull(safDato.Value)?.ToString("yyyy-MM-dd") ?? "";
+                    return Dates.DateTimeOrNull(periodeDato.Value)?.ToString("yyyy-MM-dd") ?? "";
                 }
 
                 return "";
@@ -119,14 +119,14 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             /// <summary>
             /// A missing or unparsable year becomes 0.
             /// </summary>
-            private int StartAarIndikator => Numbers.ConvertToInt(_element.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeStartAarIdentifikator)?.Value) ?? 0;
+            private int StartAarIdentifikator => Numbers.ConvertToInt(_element.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeStartAarIdentifikator)?.Value) ?? 0;
 
-            private int SlutAarIndikator => Numbers.ConvertToInt(_element.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeSlutAarIdentifikator)?.Value) ?? 0;
+            private int SlutAarIdentifikator => Numbers.ConvertToInt(_element.Element(Ns.PersonSkatNs + Ns.RapportOplysningPeriodeSlutAarIdentifikator)?.Value) ?? 0;
 
             public override string ToString()
             {
                 // For example, "2019 - 2021".
-                return $"{StartAarIndikator} - {SlutAarIndikator}";
+                return $"{StartAarIdentifikator} - {SlutAarIdentifikator}";
             }
         }
 

@@ -60,14 +60,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 return;
             }
 
-            var converter = _personXmlConverter;
             try
             {
-                if (!converter.IsSerializeableType(lines))
+                if (!_personXmlConverter.IsSerializeableType(lines))
                 {
                     // The input is converted first so the deserializer always gets the Type root
                     // form.
-                    lines = converter.SwitchXmlType(lines);
+                    lines = _personXmlConverter.SwitchXmlType(lines);
                     _isConverted = true;
                 }
             }

@@ -37,14 +37,14 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
             // empty kvalifikator.
             foreach (var path in query.R75Id.Split(PathsSeparator)) {
                 var indeks = IndeksFromPath(path);
-                var forbruger = RapportOplysningStrukturerByIndeks(_data, indeks).ToList();
-                if (forbruger.Any()) {
+                var strukturer = RapportOplysningStrukturerByIndeks(_data, indeks).ToList();
+                if (strukturer.Any()) {
                     // Rubrik matching is tried before felt matching. A structure found by either
                     // test must also carry a value kvalifikator equal to the one in the path.
-                    var hasTypeKvalifikatorForbruger = new Func<XElement, IR75Query, bool>[] { IsRubrikNummerMatch, IsFeltNummerMatch };
-                    foreach (var typeKvalifikatorHasForbruger in hasTypeKvalifikatorForbruger) {
+                    var matchers = new Func<XElement, IR75Query, bool>[] { IsRubrikNummerMatch, IsFeltNummerMatch };
+                    foreach (var isMatch in matchers) {
                         var byTypeKvalifikator =
-                            forbruger.Where(rapprtOplysning => typeKvalifikatorHasForbruger(rapprtOplysning, query)).ToList();
+                            strukturer.Where(struktur => isMatch(struktur, query)).ToList();
                         var kvalifikatorValue = KvalifikatorFromPath(path);
                         var first = byTypeKvalifikator.FirstOrDefault(x => IsValueKvalifikatorMatch(x, kvalifikatorValue));    
                         if (first != null) {
@@ -131,13 +131,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
         /// </summary>
         internal static XElement FilterByEntityId(XElement data, string entityId) {
             var set = new XElement(data);
-            var forbrugere = set.Descendants(Ns.PersonSkatNsWs + "RapportOplysningStrukturListe").ToList();
-            var toKeep = forbrugere.Where(x => {
+            var strukturLister = set.Descendants(Ns.PersonSkatNsWs + "RapportOplysningStrukturListe").ToList();
+            var toKeep = strukturLister.Where(x => {
                 return x.Descendants(Ns.PersonSkatNs + "RapportOplysningReferenceTekst").Any(elementWithUuid => {
                     return elementWithUuid.Value == entityId;
                 });
             });
-            var toRemove = forbrugere.Except(toKeep);
+            var toRemove = strukturLister.Except(toKeep);
             // Materialising the list first matters here, because removing nodes while the lazy
             // Descendants query is still enumerating would skip nodes.
             toRemove.Remove();
@@ -192,7 +192,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
             return element.Descendants(Ns.PersonSkatNs + "RapportOplysningBeloebKvalifikatorKode").Any(x => x.Value == value);
         }
 
-        internal static bool HasRapportOplysningIdentifikaltionKvalifikatorKode(XElement element, string value)
+        internal static bool HasRapportOplysningIdentifikationKvalifikatorKode(XElement element, string value)
         {
             return element.Descendants(Ns.PersonSkatNs + "RapportOplysningIdentifikationKvalifikatorKode").Any(x => x.Value == value);
         }
@@ -218,7 +218,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
         {
             foreach (var identifikationListe in rapportOplysningStruktur.Descendants(Ns.PersonSkatNsWs + "IdentifikationListe"))
             {
-                if (HasRapportOplysningIdentifikaltionKvalifikatorKode(identifikationListe, kvalifikator))
+                if (HasRapportOplysningIdentifikationKvalifikatorKode(identifikationListe, kvalifikator))
                 {
                     // A UID is returned as empty, and ValueOrEmpty treats empty as not found.
                     if (kvalifikator == "UID")
@@ -281,7 +281,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model {
         /// </summary>
         internal static String FromProcent(XElement rapportOplysningStruktur, string kvalifikator) {
             var procent = rapportOplysningStruktur.Descendants(Ns.PersonSkatNsWs + "ProcentListe")
-                .SelectMany(datoListe => datoListe.Descendants(Ns.PersonSkatNsWs + "RapportOplysningProcentStruktur"))
+                .SelectMany(procentListe => procentListe.Descendants(Ns.PersonSkatNsWs + "RapportOplysningProcentStruktur"))
                 .Select(procentStruktur => new Procent(procentStruktur))
                 .SingleOrDefault(procent1 => procent1.RapportOplysningProcentKvalifikatorKode == kvalifikator);
             return procent?.ValueOrEmpty ?? "";

@@ -23,20 +23,19 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 
         internal static R75Query ToQueryFromFeltElement(XElement feltElement)
         {
-            string idElement = feltElement.Element("Id")?.Value;
-            if (idElement == null)
+            string feltnummer = feltElement.Element("Id")?.Value;
+            if (feltnummer == null)
             {
                 throw new InvalidOperationException("Id");
             }
-            string feltnummer = idElement;
             // A missing Rubrik or R75Id reads as an empty string, so it matches a key written with
             // empty values.
             string rubriknummer = feltElement.Element("Rubrik")?.Value ?? "";
             // Enum.Parse is case-sensitive and throws ArgumentException when the text is not a
             // member name.
-            string Enumtype = feltElement.Element("OIOType")?.Value ?? "Unknown";
+            string oioType = feltElement.Element("OIOType")?.Value ?? "Unknown";
             string r75Id = feltElement.Element("R75Id")?.Value ?? "";
-            return CreateQuery(r75Id, Enumtype, feltnummer, rubriknummer);
+            return CreateQuery(r75Id, oioType, feltnummer, rubriknummer);
         }
 
         internal static R75Query CreateQuery(string r75Id, string enumType, string feltNummer, string rubrikNummer)

@@ -93,11 +93,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             private IEnumerable<KeyValuePair<string,IFeltWithXElement>> ResolveAllFelterWithXElements()
             {
                 var data = _saProData.SkatteyderData;
-                var elements = data.AllSkemaer.Except(data.Selvangivelse.Skemas)
+                return data.AllSkemaer.Except(data.Selvangivelse.Skemas)
                     .SelectMany(x => x.Felter)
                     .Select(x => new KeyValuePair<string, IFeltWithXElement>(x.ParentId, x));
-                
-                return elements;
             }
         }
 

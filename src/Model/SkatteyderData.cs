@@ -23,7 +23,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         private readonly List<Servicefradrag> _servicefradrag;
         private readonly List<Renteudgift> _renteudgifter;
         private readonly List<Underholdsbidrag> _underholdsbidrag;
-        private readonly List<UdenlandskIndkomstFradrag> _udenlandskIndkFra;
+        private readonly List<UdenlandskIndkomstFradrag> _udenlandskIndkomstFradrag;
         private readonly List<UdenlandskVirksomhed> _udenlandskVirksomhed;
         private readonly List<EjendomBeliggendeIUdlandet> _ejendommeBeliggendeIUdlandet;
         private readonly List<UdenlandskLoen> _udenlandskLoen;
@@ -37,7 +37,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         public IEnumerable<Renteudgift> Renteudgifter => _renteudgifter;
         public IEnumerable<Underholdsbidrag> Underholdsbidrag => _underholdsbidrag;
         public IEnumerable<EjendomBeliggendeIUdlandet> EjendommeBeliggendeIUdlandet => _ejendommeBeliggendeIUdlandet;
-        public IEnumerable<UdenlandskIndkomstFradrag> UdenlandskIndkomst => _udenlandskIndkFra;
+        public IEnumerable<UdenlandskIndkomstFradrag> UdenlandskIndkomst => _udenlandskIndkomstFradrag;
         public IEnumerable<UdenlandskLoen> UdenlandskLoen => _udenlandskLoen;
         public IEnumerable<AktieOgInvesteringsbevis> AktieOgInvesteringsbeviser => _aktieOgInvesteringsbeviser;
         public IEnumerable<RenterOgFormue> RenterOgFormues => _renterOgFormues;
@@ -51,7 +51,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             _servicefradrag).Concat(
             _renteudgifter).Concat(
             _underholdsbidrag).Concat(
-            _udenlandskIndkFra).Concat(
+            _udenlandskIndkomstFradrag).Concat(
             _udenlandskVirksomhed).Concat(
             _ejendommeBeliggendeIUdlandet).Concat(
             _udenlandskLoen).Concat(
@@ -73,7 +73,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             _servicefradrag = new List<Servicefradrag>();
             _renteudgifter = new List<Renteudgift>();
             _underholdsbidrag = new List<Underholdsbidrag>();
-            _udenlandskIndkFra = new List<UdenlandskIndkomstFradrag>();
+            _udenlandskIndkomstFradrag = new List<UdenlandskIndkomstFradrag>();
             _udenlandskVirksomhed = new List<UdenlandskVirksomhed>();
             _ejendommeBeliggendeIUdlandet = new List<EjendomBeliggendeIUdlandet>();
             _udenlandskLoen = new List<UdenlandskLoen>();
@@ -123,7 +123,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         public void AddUdenlandskIndkomstFradrag(UdenlandskIndkomstFradrag udenlandskIndkomstFradrag)
         {
             CheckSkemaBeforeAdd(udenlandskIndkomstFradrag);
-            _udenlandskIndkFra.Add(udenlandskIndkomstFradrag);
+            _udenlandskIndkomstFradrag.Add(udenlandskIndkomstFradrag);
         }
 
         public void AddUdenlandskVirksomhed(UdenlandskVirksomhed udenlandskVirksomhed)

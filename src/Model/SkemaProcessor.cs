@@ -106,11 +106,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
             return id-1;
         }
 
-        internal static void EnsureSaProIdIsSetOnSkemaGruppe(XElement skmaGruppe)
+        internal static void EnsureSaProIdIsSetOnSkemaGruppe(XElement skemaGruppe)
         {
-            if (DoesNotHaveUniqueId(skmaGruppe))
+            if (DoesNotHaveUniqueId(skemaGruppe))
             {
-                SetUniqueSaProId(skmaGruppe);
+                SetUniqueSaProId(skemaGruppe);
             }
         }
 

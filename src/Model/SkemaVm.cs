@@ -149,18 +149,18 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 }
             }
 
-            var gb = 1;
+            var color = 1;
             // Group nodes never hold fields, so only forms take part in the alternation, in
             // depth-first order across all groups.
             foreach (var skemaVm in root.SkemaVmsRecursiveAndSelfWithoutRoot)
                 if (skemaVm.FelterVms.Any())
                 {
                     foreach (var feltVm in skemaVm.FelterVms)
-                        feltVm.BackgroundBrush = ResolveSolidColorBrush(gb);
+                        feltVm.BackgroundBrush = ResolveSolidColorBrush(color);
                     // Flips between 1 (Gainsboro) and -1 (AliceBlue) only after a form that has
                     // visible fields, so forms without fields never break the alternation. Forms
                     // A, B (no fields), C give A Gainsboro and C AliceBlue.
-                    gb = gb * -1;
+                    color = color * -1;
                 }
 
             return root;

@@ -19,7 +19,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 {
                     // t.Exception is an AggregateException wrapping the real cause, so handlers
                     // must look at InnerExceptions.
-                    errorAction((Exception) t.Exception);
+                    errorAction(t.Exception);
                     return;
                 }
                 try

@@ -34,11 +34,11 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 		{
 			// Only felter with an OIO name that are present in the data XML, marked for reporting
 			// and not invalidated by a felt relation take part in matching.
-			var relevantFElter = skema.Felter.Select(x => new CompoundFeltInfo(x, oioTypeConverter)).Cast<ICompoundFeltInfo>().Where(CanUpdateFelt).ToList();
-			IFeltObjectStructure feltObjectStructure = new FeltObjectStructure(relevantFElter);
+			var relevantFelter = skema.Felter.Select(x => new CompoundFeltInfo(x, oioTypeConverter)).Where(CanUpdateFelt).ToList();
+			IFeltObjectStructure feltObjectStructure = new FeltObjectStructure(relevantFelter);
 			feltObjectStructure.MatchFelterWithObjectStructure(tree);
-			var matched = relevantFElter.Where(x => x.ObjectInfo != null).ToList();
-			relevantFElter.Except(matched).ToList().ForEach(x => Log.Debug("Unmatched felt: " + x.OioNavn + ", feltnummer: " + x.Felt.FeltNummer));
+			var matched = relevantFelter.Where(x => x.ObjectInfo != null).ToList();
+			relevantFelter.Except(matched).ToList().ForEach(x => Log.Debug("Unmatched felt: " + x.OioNavn + ", feltnummer: " + x.Felt.FeltNummer));
 
 			var mainInstance = new T();
 			tree.FillObjectStructure(mainInstance, feltObjectStructure);

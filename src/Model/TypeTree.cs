@@ -189,7 +189,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 				var typeTreePath = currentTypeTree.Path;
 				// Every public property becomes an ObjectInfo, including properties that cannot be
 				// written.
-				var objInfos = currentTypeTree._type.GetProperties().Select(propertyInfo => new ObjectInfo(propertyInfo, typeTreePath)).Cast<IObjectInfo>().ToList();
+				var objInfos = currentTypeTree._type.GetProperties().Select(propertyInfo => new ObjectInfo(propertyInfo, typeTreePath)).ToList();
 				foreach (var objInfo in objInfos)
 				{
 					if (objInfo.IsSimpleType)
@@ -223,9 +223,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 			while (stack.Count > 0)
 			{
 				var tuple = stack.Pop();
-				var typTree = tuple.Item1;
+				var typeTree = tuple.Item1;
 				var instance = tuple.Item2;
-				foreach (var childTree in typTree._typeTrees)
+				foreach (var childTree in typeTree._typeTrees)
 				{
 					// Arrays cannot be built with Activator, so any array property stops the whole
 					// fill.
@@ -239,9 +239,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model
 					childTree._objectInfo.SetValue(instance, childInstance);
 					stack.Push(new Tuple<TypeTree, object>(childTree, childInstance));
 				}
-				foreach (var mf in feltObjectStructure.Find(typTree._simpleProperties))
+				foreach (var feltInfo in feltObjectStructure.Find(typeTree._simpleProperties))
 				{
-					mf.UpdateSimpleValue(instance);
+					feltInfo.UpdateSimpleValue(instance);
 				}
 			}
 		}

@@ -25,9 +25,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
         {
             // Builders.Convert decides, for each item, which of the two conversion methods below
             // is called.
-            var aktieIndkomstr =
-            Builders.Convert(skatKundeModel.Skatteyder.AktieOgInvesteringsbeviser, this);
-            return aktieIndkomstr.ToArray();
+            return Builders.Convert(skatKundeModel.Skatteyder.AktieOgInvesteringsbeviser, this).ToArray();
         }
 
         /// <summary>
@@ -37,7 +35,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
         public UdenlandskAktieindkomstStrukturType ConvertSameDelete(AktieOgInvesteringsbevis skema,
             SkemaIndberetActionEnum action)
         {
-            var t = new UdenlandskAktieindkomstStrukturTypeUdenlandskAktieindkomstUdenlandskAktieindkomstSletUaendret
+            var sletUaendret = new UdenlandskAktieindkomstStrukturTypeUdenlandskAktieindkomstUdenlandskAktieindkomstSletUaendret
             {
                 SagHandlingTypeTekst = action.ToString(),
                 UnikIdentifikationskodeIdentifikator = skema.SkatId,
@@ -47,7 +45,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
             {
                 UdenlandskAktieindkomst = new UdenlandskAktieindkomstStrukturTypeUdenlandskAktieindkomst
                 {
-                    UdenlandskAktieindkomstSletUaendret = t
+                    UdenlandskAktieindkomstSletUaendret = sletUaendret
                 }
             };
         }
@@ -59,12 +57,12 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
         public UdenlandskAktieindkomstStrukturType ConvertCreateUpdate(AktieOgInvesteringsbevis skema,
             SkemaIndberetActionEnum action)
         {
-            var t = _converter.Convert(skema);
+            var opretRet = _converter.Convert(skema);
             return new UdenlandskAktieindkomstStrukturType
             {
                 UdenlandskAktieindkomst = new UdenlandskAktieindkomstStrukturTypeUdenlandskAktieindkomst
                 {
-                    UdenlandskAktieindkomstOpretRet = t
+                    UdenlandskAktieindkomstOpretRet = opretRet
                 }
             };
         }

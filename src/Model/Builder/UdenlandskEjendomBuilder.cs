@@ -34,7 +34,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
         public UdenlandskEjendomStrukturType ConvertSameDelete(EjendomBeliggendeIUdlandet ejendomBeliggendeIUdlandet,
             SkemaIndberetActionEnum action)
         {
-            var t = new UdenlandskEjendomStrukturTypeUdenlandskEjendomAngivelseUdenlandskEjendomAngivelseSletUaendret
+            var sletUaendret = new UdenlandskEjendomStrukturTypeUdenlandskEjendomAngivelseUdenlandskEjendomAngivelseSletUaendret
             {
                 SagHandlingTypeTekst = action.ToString(),
                 UnikIdentifikationskodeIdentifikator = ejendomBeliggendeIUdlandet.SkatId,
@@ -44,7 +44,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
             {
                 UdenlandskEjendomAngivelse = new UdenlandskEjendomStrukturTypeUdenlandskEjendomAngivelse
                 {
-                    UdenlandskEjendomAngivelseSletUaendret = t
+                    UdenlandskEjendomAngivelseSletUaendret = sletUaendret
                 }
             };
         }
@@ -56,13 +56,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
             EjendomBeliggendeIUdlandet ejendomBeliggendeIUdlandet,
             SkemaIndberetActionEnum action)
         {
-            var t = _converter.Convert(ejendomBeliggendeIUdlandet);
+            var opretRet = _converter.Convert(ejendomBeliggendeIUdlandet);
 
             return new UdenlandskEjendomStrukturType
             {
                 UdenlandskEjendomAngivelse = new UdenlandskEjendomStrukturTypeUdenlandskEjendomAngivelse
                 {
-                    UdenlandskEjendomAngivelseOpretRet = t
+                    UdenlandskEjendomAngivelseOpretRet = opretRet
                 }
             };
         }

@@ -43,12 +43,12 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Builder
         /// </summary>
         public UdenlandskRentefradragStrukturType ConvertCreateUpdate(RenterOgFormue skema, SkemaIndberetActionEnum action)
         {
-            var convert = _converter.Convert(skema);
+            var opretRet = _converter.Convert(skema);
             return new UdenlandskRentefradragStrukturType
             {
                 UdenlandskRentefradrag = new UdenlandskRentefradragStrukturTypeUdenlandskRentefradrag
                 {
-                    UdenlandskRentefradragOpretRet = convert
+                    UdenlandskRentefradragOpretRet = opretRet
                 }
             };
         }

@@ -89,9 +89,9 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Felter
         public void SetTekst(string tekst) => Tekst = tekst;
 
         /// <summary>
-        /// ValidForApp false gives the field of a layout Felt that the Nova data does not have.
+        /// validForApp false gives the field of a layout Felt that the Nova data does not have.
         /// </summary>
-        internal static Felt CreateAndInitializeFeltFromXFelt(IXFelt xFelt, bool ValidForApp = true)
+        internal static Felt CreateAndInitializeFeltFromXFelt(IXFelt xFelt, bool validForApp = true)
         {
             if (xFelt == null) throw new ArgumentNullException(nameof(xFelt));
             var felt = new Felt
@@ -109,7 +109,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Felter
             };
             if (xFelt.SAProReporting) felt.AppendState(FeltEnum.InSaProWebservice);
             if (!string.IsNullOrEmpty(xFelt.R75Id)) felt.AppendState(FeltEnum.InR75Xml);
-            if (ValidForApp) felt.AppendState(FeltEnum.InSkatNovaXml);
+            if (validForApp) felt.AppendState(FeltEnum.InSkatNovaXml);
             return felt;
         }
     }

@@ -131,8 +131,8 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
         /// </summary>
         internal static void WhenFelt603IsTrue(IDictionary<string, Felt> felter)
         {
-            var result = felter.TryGetValue("604", out var felt604) ? felt604 : null;
-            bool eq = result?.Rettet == "3";
+            felter.TryGetValue("604", out var felt604);
+            bool felt604Is3 = felt604?.Rettet == "3";
 
             bool felt607RettetWasJa = false;
             using (var felterEnumerator = felter.Values.GetEnumerator())
@@ -145,7 +145,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
                     {
                         // Fields that pass this check keep their current lock and note, so an
                         // earlier lock survives.
-                        if (eq && new[] {"607", "608", "612"}.Contains(felt.FeltNummer))
+                        if (felt604Is3 && new[] {"607", "608", "612"}.Contains(felt.FeltNummer))
                         {
                             if (felt.FeltNummer == "607" && felt.Rettet == "Ja")
                             {
@@ -176,7 +176,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
 
                         // Keeps any existing note and sets "Ikke relevant" only for a null or
                         // empty note.
-                        if (felt.Note == null || felt.Note is {} && felt.Note == "")
+                        if (string.IsNullOrEmpty(felt.Note))
                         {
                             felt.Note = "Ikke relevant";
                         }

@@ -36,13 +36,13 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
             // SetIkkeRelevant runs after all the dependency rules above and before the
             // registration override, which therefore has the final say.
             SetIkkeRelevant();
-            var iHarEjendomsregistreringTextBox = FindFeltByIdOrNull("EjReg");
+            var ejReg = FindFeltByIdOrNull("EjReg");
             var beboelseOpg = FindFeltByIdOrNull("735");
             var udlejArt = FindFeltByIdOrNull("027b");
             // The && binds tighter than ||, so registration alone is enough; otherwise occupancy
             // 735 must be "0" and rental kind 027b must not be "2". A missing 027b compares as
             // null, which is not "2".
-            var harSkatteEjendom = iHarEjendomsregistreringTextBox?.Rettet == "Ja"
+            var harSkatteEjendom = ejReg?.Rettet == "Ja"
                 || beboelseOpg?.Rettet == "0" && udlejArt?.Rettet != "2";
             // EjReg is only ever marked as info and locked; every other field is forced off and
             // locked when the property counts as registered.
