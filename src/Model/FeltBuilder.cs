@@ -111,8 +111,8 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                 case "A":
                 case "B":
                 case "C":
-                case "711knr":
-                case "711ejd":
+                case No.F711knr:
+                case No.F711ejd:
                     SetRettetFromBoolValueOrDefault(felt, feltValue);
                     return felt;
                 case "134":
@@ -127,7 +127,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
                     // convert is passed through as the value.
                     felt.SetRettet(Numbers.ConvertCommaSeparatedToDecimalWithTwoDecimalsOrValue(feltValue));
                     return felt;
-                case "UL403K":
+                case No.SkatTilNordiskLandOverfoertTilDkUL403K:
                     felt.SetRettet(ConvertAbToJaNejOrDefault(feltValue));
                     return felt;
                 default:

@@ -16,7 +16,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
         #endregion Properties
         public override Felt GetSkatIdFeltOrNull()
         {
-            return FindFeltByIdOrNull("711");
+            return FindFeltByIdOrNull(No.F711);
         }
         public override void ApplyIndberet()
         {

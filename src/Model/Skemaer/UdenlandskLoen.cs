@@ -62,7 +62,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model.Skemaer
             }
 
             // Arbejdsmomentet er at fjerne landlamden i de de tilfælde, der er angivet at personen ikke selv har truffet beslutning om hvor man vil være arbejdsmæssigt.
-            var harPersonenValgtHjemlandAsNordiskTraektArbejdsLand = FindFeltByIdOrNull("UL403K");
+            var harPersonenValgtHjemlandAsNordiskTraektArbejdsLand = FindFeltByIdOrNull(No.SkatTilNordiskLandOverfoertTilDkUL403K);
             var feltNordiskTraektArbejdsLand = FindFeltByIdOrNull(NordiskTraekArbejdsLand);
             // When the answer is "Nej", the work-country field is forced to "XX" and both fields
             // are reported, so the authority receives an explicit empty country rather than a
