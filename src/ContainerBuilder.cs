@@ -171,7 +171,7 @@ namespace Dk.Zentevia.Tax.SAPro
       container.Register<IPdf, Pdf>();
       container.Register<IFeltPrinter, FeltPrinter>();
       container.Register<ISkemaFeltFilterResolver, SkemaFeltFilterResolver>();
-      container.Register<IBasePdSkemaFeltVisibility, BasePdfSkemaFeltVisibility>();
+      container.Register<IBasePdfSkemaFeltVisibility, BasePdfSkemaFeltVisibility>();
       container.Register<IKanIkkeIndberettesSkemaFeltVisibility, KanIkkeIndberettesSkemaFeltVisibility>();
       container.Register<IKanIndberettesFravalgtSkemaFeltVisibility, KanIndberettesFravalgtSkemaFeltVisibility>();
       container.Register<IKanIndberettesTilvalgtSkemaFeltVisibility, KanIndberettesTilvalgtSkemaFeltVisibility>();

@@ -10,7 +10,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
    /// Base filter for the PDF printout; the reporting-list filters use it first, so a change here
    /// changes their results too.
    /// </summary>
-   internal class BasePdfSkemaFeltVisibility : IBasePdSkemaFeltVisibility
+   internal class BasePdfSkemaFeltVisibility : IBasePdfSkemaFeltVisibility
    {
       private readonly ISaProData _saProData;
 
@@ -42,7 +42,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
       private static bool IsFeltNummerOk(IFelt felt)
       {
          // These two field numbers are always left out of the printout, whatever their state.
-         return felt.FeltNummer != "711knr" && felt.FeltNummer != "711ejd";
+         return felt.FeltNummer != No.F711knr && felt.FeltNummer != No.F711ejd;
       }
 
       private static bool IsFeltInvalidated(IFelt felt)
@@ -58,13 +58,13 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
       {
          switch (skema.Name)
          {
-            case "Virksomhedsindkomst":
+            case Const.Virksomhedsindkomst:
                if (!skatteyderData.Virksomheder.Any()) return true;
                break;
-            case "Oplysninger om ejerboliger":
+            case Const.OplysningerOmEjerboliger:
                if (!skatteyderData.Ejendomme.Any()) return true;
                break;
-            case "Begrænset skattepligt":
+            case Const.BegraensetSkattepligt:
                if (!skatteyderData.Selvangivelse.BegraensetSkattepligtig()) return true;
                break;
          }

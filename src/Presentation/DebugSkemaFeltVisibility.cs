@@ -81,17 +81,17 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
          return (feltText ?? "").Contains(text);
       }
 
-      internal static bool CheckContainsSingleSearchText(IFelt ifelt, string text)
+      internal static bool CheckContainsSingleSearchText(IFelt felt, string text)
       {
-         if (DoesContainText(ifelt.VisibleFeltNummer, text)) return true;
+         if (DoesContainText(felt.VisibleFeltNummer, text)) return true;
 
-         if (DoesContainText(ifelt.RubrikNummer, text)) return true;
+         if (DoesContainText(felt.RubrikNummer, text)) return true;
 
-         if (DoesContainText(ifelt.Rettet, text)) return true;
+         if (DoesContainText(felt.Rettet, text)) return true;
 
-         if (DoesContainText(ifelt.Tekst, text)) return true;
+         if (DoesContainText(felt.Tekst, text)) return true;
 
-         if (DoesContainText(ifelt.Note, text)) return true;
+         if (DoesContainText(felt.Note, text)) return true;
 
          return false;
       }

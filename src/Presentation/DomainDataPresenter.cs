@@ -96,18 +96,18 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         internal string R75LastReadAt =>
             Dates.FormatDkDateTimeOrEmpty(Dates.ToLocalDateTimeOrNull(
                 XElement.Parse(_fetchAndMergeR75DataTask.R75ResponseData.AsXml()).Descendants()
-                    .SingleOrDefault(x => x.Name.LocalName == "TransaktionTid")?.Value ?? "Quadratisch Praktisch Gut")) ?? "";
+                    .SingleOrDefault(x => x.Name.LocalName == Const.TransaktionTid)?.Value ?? "Quadratisch Praktisch Gut")) ?? "";
 
         /// <summary>
         /// Item1 is false and Item2 is "" when the value is missing or whitespace.
         /// </summary>
-        internal Tuple<bool, string> FirstName => ResolveValue(_novaXml, _args["person"], StamdataFornavn);
+        internal Tuple<bool, string> FirstName => ResolveValue(_novaXml, _args[Const.ParamPerson], StamdataFornavn);
         internal Tuple<bool, string> FullName
         {
             get
             {
                 var firstName = FirstName;
-                var lastName = ResolveValue(_novaXml, _args["person"], StamdataEfternavn);
+                var lastName = ResolveValue(_novaXml, _args[Const.ParamPerson], StamdataEfternavn);
                 if (lastName.Item1 && firstName.Item1)
                     return new Tuple<bool, string>(true, firstName.Item2 + " " + lastName.Item2);
                 // Both names must be present, otherwise the result is (false, "") and no partial
@@ -120,7 +120,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         /// <summary>
         /// Only an empty string counts as no other person here.
         /// </summary>
-        public bool IsOtherPersonPresent => _args["other_cpr"] != "";
+        public bool IsOtherPersonPresent => _args[Const.ParamOtherPersonCpr] != "";
 
         public void Detach()
         {
@@ -135,16 +135,16 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         {
             // An unparsable checkbox name gives the enum's default value, which is then appended
             // as it is.
-            var feltEnum = ResolveFeltEnumFromCheckboxNameOrNull<Model.Felter.OioTypeEnum>(checkBoxName)
+            var oioType = ResolveFeltEnumFromCheckboxNameOrNull<Model.Felter.OioTypeEnum>(checkBoxName)
                 .GetValueOrDefault();
-            UpdateViewStateIfChanged(_viewState.AppendOioTypeEnum(feltEnum));
+            UpdateViewStateIfChanged(_viewState.AppendOioTypeEnum(oioType));
         }
 
         public void RemoveOiotypeFromCheckBoxName(string checkBoxName)
         {
-            var feltEnum = ResolveFeltEnumFromCheckboxNameOrNull<Model.Felter.OioTypeEnum>(checkBoxName)
+            var oioType = ResolveFeltEnumFromCheckboxNameOrNull<Model.Felter.OioTypeEnum>(checkBoxName)
                 .GetValueOrDefault();
-            UpdateViewStateIfChanged(_viewState.RemoveOioTypeEnum(feltEnum));
+            UpdateViewStateIfChanged(_viewState.RemoveOioTypeEnum(oioType));
         }
 
         public void SetShowDebugControls(bool checkBoxIsChecked)
@@ -239,8 +239,8 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
             var header = ResolveViewHeader(_viewState);
             var lines = new List<string>
             {
-                $"{Resources.r75Text}, {header}{';'}{FullName.Item2}",
-                $"{Resources.datePrintText}: {Dates.FormatDkDateTimeOrEmpty(DateTime.Now)}{';'}{"cpr".ToUpper()}: {_args["cpr"]}",
+                $"{Resources.r75Text}, {header}{Const.SemiColon}{FullName.Item2}",
+                $"{Resources.datePrintText}: {Dates.FormatDkDateTimeOrEmpty(DateTime.Now)}{Const.SemiColon}{Const.ParamCpr.ToUpper()}: {_args[Const.ParamCpr]}",
                 Resources.r75LastFetchedPrefix + ": " + R75Status
             };
 
@@ -280,7 +280,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
             }
         }
         public IViewState ViewState => _viewState;
-        public bool IsStartedWithDebugArgument => _args["debug"] == "true";
+        public bool IsStartedWithDebugArgument => _args[Const.ParamDebug] == Const.DebugTrue;
         public string R75Status => R75LastReadAt;
         public ViewEnum ViewEnum
         {
@@ -360,9 +360,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
                 // chosen only when the tree is rebuilt.
                 if (_singleRoot.IsSet) return _singleRoot.Instance;
                 _skemaFeltVisibility = ResolveFeltVisibilityFromState(_viewState, ViewEnum);
-                var domainModel = _vmBuilder.BuildViewModel(_skemaFeltVisibility);
-                RestoreChoices(_feltChoices, domainModel);
-                _singleRoot.SetInstance(domainModel);
+                var root = _vmBuilder.BuildViewModel(_skemaFeltVisibility);
+                RestoreChoices(_feltChoices, root);
+                _singleRoot.SetInstance(root);
                 return _singleRoot.Instance;
             }
         }
@@ -402,16 +402,16 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         /// Window geometry falls back to 80,80 and 1280x720 when an argument is missing or not a
         /// number.
         /// </summary>
-        public int Top => Numbers.ConvertToInt(_args["top"]) ?? 80;
-        public int Left => Numbers.ConvertToInt(_args["left"]) ?? 80;
-        public int Width => Numbers.ConvertToInt(_args["width"]) ?? 1280;
-        public int Height => Numbers.ConvertToInt(_args["height"]) ?? 720;
+        public int Top => Numbers.ConvertToInt(_args[Const.ParamWindowTop]) ?? Const.WindowUnit;
+        public int Left => Numbers.ConvertToInt(_args[Const.ParamWindowLeft]) ?? Const.WindowUnit;
+        public int Width => Numbers.ConvertToInt(_args[Const.ParamWindowWidth]) ?? 1280;
+        public int Height => Numbers.ConvertToInt(_args[Const.ParamWindowHeight]) ?? 720;
 
         public bool CanLoadR75DataFromFile
         {
             get
             {
-                var filePath = _args["r75file"];
+                var filePath = _args[Const.ParamR75FilePath];
                 // The path must be non-blank and the file must have content before it is offered
                 // for loading.
                 return string.IsNullOrWhiteSpace(filePath) == false && _fileSystem.FileWithContentExists(filePath);
@@ -485,7 +485,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         internal static Tuple<bool, string> ResolveValue(INovaXml novaXml, string person, string fieldSelector)
         {
             var value = novaXml.FormFeltByNameCommaSeparated(fieldSelector, person)
-                ?.Attribute(XName.Get("value"))?.Value;
+                ?.Attribute(Const.XmlAttributValue)?.Value;
             return string.IsNullOrWhiteSpace(value) ? new Tuple<bool, string>(false, "") : new Tuple<bool, string>(true, value);
         }
 
@@ -494,7 +494,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         {
             // Expects a name such as "XCheckBox". With no "CheckBox" the index is -1 and Substring
             // throws.
-            var i = checkBoxName.LastIndexOf("CheckBox", StringComparison.OrdinalIgnoreCase);
+            var i = checkBoxName.LastIndexOf(Const.CheckBox, StringComparison.OrdinalIgnoreCase);
             return Enum.TryParse(checkBoxName.Substring(0, i), true, out T res) ? res : (T?) null;
         }
 

@@ -7,9 +7,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
 
    internal class FeltLaastSkemaFeltVisibility : IFeltLaastSkemaFeltVisibility
    {
-      private readonly IBasePdSkemaFeltVisibility _baseSkemaFeltVisibility;
+      private readonly IBasePdfSkemaFeltVisibility _baseSkemaFeltVisibility;
 
-      public FeltLaastSkemaFeltVisibility(IBasePdSkemaFeltVisibility baseSkemaFeltVisibility)
+      public FeltLaastSkemaFeltVisibility(IBasePdfSkemaFeltVisibility baseSkemaFeltVisibility)
       {
          if (baseSkemaFeltVisibility == null)
          {
@@ -33,7 +33,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
          {
             return false;
          }
-         return felt.Note == "Feltlåst felt" && !String.IsNullOrWhiteSpace(felt.Rettet);
+         return felt.Note == Const.FeltLockedNoteText && !String.IsNullOrWhiteSpace(felt.Rettet);
       }
    }
 }

@@ -3,7 +3,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
     /// <summary>
     /// The filters of the overview PDF, one per section, all built on the base filter.
     /// </summary>
-    internal interface IBasePdSkemaFeltVisibility : ISkemaFeltVisibility { }
+    internal interface IBasePdfSkemaFeltVisibility : ISkemaFeltVisibility { }
 
     internal interface IKanIkkeIndberettesSkemaFeltVisibility : ISkemaFeltVisibility { }
 

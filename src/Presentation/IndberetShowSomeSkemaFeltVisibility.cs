@@ -36,9 +36,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
          // These checks run before the always-visible rules, so a skema for limited tax liability,
          // or for owner-occupied homes when there are no properties, stays hidden even if it holds
          // fields to report.
-         if (skema.Name == "Begrænset skattepligt" && !_isBegraensetSkattepligtig) return false;
+         if (skema.Name == Const.BegraensetSkattepligt && !_isBegraensetSkattepligtig) return false;
 
-         if (skema.Name == "Oplysninger om ejerboliger" && !_skatteyderData.Ejendomme.Any()) return false;
+         if (skema.Name == Const.OplysningerOmEjerboliger && !_skatteyderData.Ejendomme.Any()) return false;
 
          // Skemaer med felter der skal indberettes er altid synlige.
          if (skema.Felter.Any(x => x.Indberet)) return true;

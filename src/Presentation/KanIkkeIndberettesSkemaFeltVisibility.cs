@@ -9,7 +9,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
    {
       private readonly ISkemaFeltVisibility _baseSkemaFeltVisibility;
 
-      public KanIkkeIndberettesSkemaFeltVisibility(IBasePdSkemaFeltVisibility baseSkemaFeltVisibility)
+      public KanIkkeIndberettesSkemaFeltVisibility(IBasePdfSkemaFeltVisibility baseSkemaFeltVisibility)
       {
          if (baseSkemaFeltVisibility == null)
          {

@@ -7,9 +7,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
 
    internal class KanIndberettesFravalgtSkemaFeltVisibility : IKanIndberettesFravalgtSkemaFeltVisibility
    {
-      private readonly IBasePdSkemaFeltVisibility _baseSkemaFeltVisibility;
+      private readonly IBasePdfSkemaFeltVisibility _baseSkemaFeltVisibility;
 
-      public KanIndberettesFravalgtSkemaFeltVisibility(IBasePdSkemaFeltVisibility baseSkemaFeltVisibility)
+      public KanIndberettesFravalgtSkemaFeltVisibility(IBasePdfSkemaFeltVisibility baseSkemaFeltVisibility)
       {
          if (baseSkemaFeltVisibility == null)
          {

@@ -7,9 +7,9 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
 
    internal class KanIndberettesTilvalgtSkemaFeltVisibility : IKanIndberettesTilvalgtSkemaFeltVisibility
    {
-      private readonly IBasePdSkemaFeltVisibility _baseSkemaFeltVisibility;
+      private readonly IBasePdfSkemaFeltVisibility _baseSkemaFeltVisibility;
 
-      public KanIndberettesTilvalgtSkemaFeltVisibility(IBasePdSkemaFeltVisibility baseSkemaFeltVisibility)
+      public KanIndberettesTilvalgtSkemaFeltVisibility(IBasePdfSkemaFeltVisibility baseSkemaFeltVisibility)
       {
          if (baseSkemaFeltVisibility == null)
          {

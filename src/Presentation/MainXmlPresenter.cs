@@ -59,13 +59,13 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
             _notifier.Attach(listener);
         }
 
-        public string DefaultXmlFolderPath => _selectedFilePath.Length > 0 ? Path.GetDirectoryName(_selectedFilePath) : _args["logpath"];
+        public string DefaultXmlFolderPath => _selectedFilePath.Length > 0 ? Path.GetDirectoryName(_selectedFilePath) : _args[Const.ParamLogpath];
         public string Status => _status;
         public bool IsEnabled => _isEnabled;
         public string XmlRequestDataFromFile => _xmlRequestDataFromFile;
 
         public string ApplicationTitle =>
-            $"SAPro test, version: {Version}, production: {_args["production"]}, certifikat: {_certificateAdapter.ChosenCertificate?.Subject}";
+            $"SAPro test, version: {Version}, production: {_args[Const.ParamProduction]}, certifikat: {_certificateAdapter.ChosenCertificate?.Subject}";
 
         public bool IsClosed => _isClosed;
         public IResponseData Response => _response;
@@ -98,8 +98,8 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
 
             if (_certificateAdapter.ChosenCertificate == null)
             {
-                if (string.IsNullOrWhiteSpace(_args["certificate"])) _certificateAdapter.ChooseCertificateOrShutDown();
-                else _certificateAdapter.ChooseCertificate(_args["certificate"]);
+                if (string.IsNullOrWhiteSpace(_args[Const.ParamCertificate])) _certificateAdapter.ChooseCertificateOrShutDown();
+                else _certificateAdapter.ChooseCertificate(_args[Const.ParamCertificate]);
                 Notify(ChangeIn.Certificate);
             }
 
@@ -157,7 +157,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
         /// </summary>
         public void ViewLogs()
         {
-            Process.Start(_args["logpath"]);
+            Process.Start(_args[Const.ParamLogpath]);
         }
 
         private static string Messages(ValidationResults results)

@@ -32,7 +32,7 @@ namespace Dk.Zentevia.Tax.SAPro.Presentation
                 || skema is EjendomBeliggendeIUdlandet
                 || skema is RenterOgFormue
                 || skema is UdenlandskLoen
-                ) && skema.IndberetAction == "") return false;
+                ) && skema.IndberetAction == Const.NoIndberetAction) return false;
 
             return true;
         }

@@ -62,7 +62,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			ChangeActivePersonButton.Visibility = enableButton ? Visibility.Visible : Visibility.Collapsed;
 			ChangeActivePersonButton.Content =
 			enableButton
-			? string.Format( Properties.Resources.showOtherPersonFirstNameTemplateText, _presenter.OtherPersonFirstName ) ?? ""
+			? string.Format( Properties.Resources.showOtherPersonFirstNameTemplateText, _presenter.OtherPersonFirstName )
 			: Properties.Resources.cannotChangeActivePersonText;
 
 			Top = _presenter.Top;
@@ -107,13 +107,13 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		}
 
 		private void DisableOrEnableControls( IViewState viewState ) {
-			var radioButtons = new[] {
+			var debugControls = new[] {
 				FeltEnumSelections
 				}
 				.ToList();
 
-			foreach( var radioButton in radioButtons ) {
-				radioButton.IsEnabled = viewState.ShowDebugControls;
+			foreach( var control in debugControls ) {
+				control.IsEnabled = viewState.ShowDebugControls;
 			}
 
 			OioTypeStackPanel.IsEnabled = viewState.ShowDebugControls;
@@ -157,12 +157,12 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			if( skemaVm == null ) {
 				return;
 			}
-			var firstFelt = FelterListView.SelectedItem as FeltVm;
+			var selectedFelt = FelterListView.SelectedItem as FeltVm;
 			// The tree selection may have been set by FelterListView_SelectionChanged, which marks
 			// the row's skema as selected. Returning here keeps the row the user picked instead of
 			// jumping back to the skema's first felt.
-			if( firstFelt != null
-			    && firstFelt.ParentId == skemaVm.SaProId ) {
+			if( selectedFelt != null
+			    && selectedFelt.ParentId == skemaVm.SaProId ) {
 				return;
 			}
 			var newSelection = _presenter.FindFirstFeltForSkemaOrNull( skemaVm );
@@ -276,7 +276,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		}
 
 		private async System.Threading.Tasks.Task DoLoadData( IR75TaskArgs r75TaskArgs ) {
-			var progressBar = Ui.ShowProgressBarUnblocking( "Henter R75 data....", this );
+			var progressBar = Ui.ShowProgressBarUnblocking( Const.HenterR75DataMessage, this );
 			try {
 				// The task is disposed only after the await has completed.
 				using( var taskFetchAndMergeSaProData = _presenter.FetchAndMergeSaProDataWithR75DataAsTask( r75TaskArgs ) ) {
@@ -285,7 +285,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			}
 			catch( Exception ex ) {
 				progressBar?.Close();
-				var msg = string.Format( "EXCEPTION ({0}): {1}{2}{3}", "DoLoadData", ex.Message, ' ', ex.StackTrace );
+				var msg = $"EXCEPTION ({nameof(DoLoadData)}): {ex.Message} {ex.StackTrace}";
 				_log.Error( msg );
 				_winMessages.Show( msg );
 				return;
@@ -406,8 +406,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			if( !e.Changes.Any() ) {
 				return;
 			}
-			var needle = textBox.Text;
-			_presenter.Search( needle );
+			_presenter.Search( textBox.Text );
 		}
 
 		private void Executed_Print( object sender, ExecutedRoutedEventArgs e ) {
@@ -418,8 +417,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 		private Point RelativePositionInCurrentWindow( Visual visual ) {
 			// This gives the element's top-left corner in window coordinates, which is used to
 			// place the comment dialog over the row.
-			var point = visual.TransformToAncestor( this ).Transform( new Point( 0, 0 ) );
-			return point;
+			return visual.TransformToAncestor( this ).Transform( new Point( 0, 0 ) );
 		}
 
 		private void ShowEditCommentDialog() {
@@ -433,7 +431,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			dialog.ShowDialog();
 		}
 
-		private void Excuted_Open( object sender, ExecutedRoutedEventArgs e ) {
+		private void Executed_Open( object sender, ExecutedRoutedEventArgs e ) {
 			ShowEditCommentDialog();
 		}
 
@@ -476,7 +474,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			var viewState = _presenter.ViewState;
 			DisableOrEnableControls( viewState );
 			CheckCheckBoxesIn( OioTypeStackPanel,
-			                   viewState.OioTypeEnums.ToDictionary( x => x.Key.ToString() + "CheckBox", x => x.Value ) );
+			                   viewState.OioTypeEnums.ToDictionary( x => x.Key + Const.CheckBox, x => x.Value ) );
 			FeltEnumSelections.SetFeltEnumSelectionsFrom( viewState.FeltEnumSelections );
 			var treeRoot = _presenter.TreeRootWithAllFelter;
 			SkemaTreeView.DataContext = treeRoot;

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -86,7 +85,6 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
         #region Event Handlers
 
-        [SuppressMessage("ReSharper", "RedundantCast.0")]
         private void FeltEnumCheckBox_OnClick(object sender, RoutedEventArgs e)
         {
             var checkbox = sender as CheckBox;

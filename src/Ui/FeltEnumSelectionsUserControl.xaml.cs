@@ -100,20 +100,19 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 foreach (var feltEnumSelection in feltEnumSelections)
                 {
-                    FeltEnumSelection feltEnum;
+                    FeltEnumSelection currentSelection;
                     // Saved entries whose FeltEnum is not among the current selections are
                     // ignored.
-                    if (_currentFeltEnums.TryGetValue(feltEnumSelection.FeltEnum, out feltEnum))
+                    if (_currentFeltEnums.TryGetValue(feltEnumSelection.FeltEnum, out currentSelection))
                     {
-                        feltEnum.ReadValuesFireIsSelectedChangeIfChanged(feltEnumSelection);
+                        currentSelection.ReadValuesFireIsSelectedChangeIfChanged(feltEnumSelection);
                     }
                 }
                 // Each row is redrawn from its own selection object, as the load may have changed
                 // values without touching the controls.
-                foreach (var tuple in FeltEnumStackPanel.Children.OfType<FeltEnumSelectionUserControl>().Select(x => new Tuple<FeltEnumSelection, FeltEnumSelectionUserControl>(x.CurrentFeltEnumSelection, x)))
+                foreach (var row in FeltEnumStackPanel.Children.OfType<FeltEnumSelectionUserControl>())
                 {
-                    var fs = tuple.Item1;
-                    tuple.Item2.UpdateView(fs);
+                    row.UpdateView(row.CurrentFeltEnumSelection);
                 }
             }
             finally

@@ -48,14 +48,10 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
         private void OnFeltEnumChanged(DependencyPropertyChangedEventArgs e)
         {
-            var newValue = e.NewValue;
-
-            if (newValue is FeltEnum)
+            if (e.NewValue is FeltEnum feltEnum)
             {
-                var feltEnum = (FeltEnum)newValue;
                 SetFeltEnumInCheckBoxes(feltEnum);
-                var changed = FeltEnumChanged;
-                changed?.Invoke(this, feltEnum);
+                FeltEnumChanged?.Invoke(this, feltEnum);
             }
         }
 

@@ -223,7 +223,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
         private async Task DoLoadData(IR75TaskArgs r75TaskArgs)
         {
-            var progressBarWindow = Ui.ShowProgressBarUnblocking("Henter R75 data....", this);
+            var progressBarWindow = Ui.ShowProgressBarUnblocking(Const.HenterR75DataMessage, this);
             try
             {
                 using (var task = _presenter.FetchAndMergeSaProDataWithR75DataAsTask(r75TaskArgs))
@@ -406,9 +406,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 ResolveCertificateAndActivateWindow();
             }
-            var seNr = CvrSeTextBox.Text;
-            var r75TaskArgs = new R75TaskArgs(seNr);
-            await DoLoadData(r75TaskArgs);
+            await DoLoadData(new R75TaskArgs(CvrSeTextBox.Text));
         }
 
         /// <summary>
@@ -431,7 +429,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 ResolveCertificateAndActivateWindow();
             }
-            var progressBarWindow = Ui.ShowProgressBarUnblocking("Indberetter....", this);
+            var progressBarWindow = Ui.ShowProgressBarUnblocking(Const.IndberetterMessage, this);
             try
             {
                 using (var task = _presenter.IndberetAsTask(CvrSeTextBox.Text))
@@ -442,7 +440,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             catch (Exception exception)
             {
                 progressBarWindow?.Close();
-                var msg = $@"EXCEPTION ({nameof(IndberetButtonClicked)}): {exception.Message}{' '}{exception.StackTrace}";
+                var msg = $@"EXCEPTION ({nameof(IndberetButtonClicked)}): {exception.Message} {exception.StackTrace}";
                 _log.Error(msg);
                 _winMessages.Show(msg);
             }
@@ -487,8 +485,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             if (!(sender is TextBox textBox)) return;
             if (!e.Changes.Any()) return;
 
-            var theSearch = textBox.Text;
-            _presenter.Search(theSearch);
+            _presenter.Search(textBox.Text);
         }
 
         /// <summary>
@@ -531,7 +528,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             FeltEnumSelections.IsEnabled = viewState.ShowDebugControls;
             OioTypeStackPanel.IsEnabled = viewState.ShowDebugControls;
             UseDebugPanelCheckBox.IsChecked = viewState.ShowDebugControls;
-            CheckCheckBoxesIn(OioTypeStackPanel, viewState.OioTypeEnums.ToDictionary(x => $"{x.Key}CheckBox", x => x.Value));
+            CheckCheckBoxesIn(OioTypeStackPanel, viewState.OioTypeEnums.ToDictionary(x => x.Key + Const.CheckBox, x => x.Value));
             FeltEnumSelections.SetFeltEnumSelectionsFrom(viewState.FeltEnumSelections);
             SearchTextBox.Text = viewState.SearchText;
             var root = _presenter.TreeRootWithAllFelter;
@@ -558,8 +555,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 _winMessages.ShowR75Error(responseData.ResultMessage);
                 return;
             }
-            var title = _presenter.Title;
-            Title = title;
+            Title = _presenter.Title;
 
             R75StatusLabel.Content = $"R75: {_presenter.R75Status}";
         }
@@ -585,9 +581,8 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 return;
             }
 
-            var str = WinMessages.BuildMessage(responseData);
-            var answer = string.Join(Environment.NewLine + Environment.NewLine, str);
-            if (_winMessages.ShowYesNoDialog(answer, "Resultat fra Skat efter indberetning") == MessageBoxResult.Yes) Process.Start(responseData.PdfFilePath);
+            var message = string.Join(Environment.NewLine + Environment.NewLine, WinMessages.BuildMessage(responseData));
+            if (_winMessages.ShowYesNoDialog(message, "Resultat fra Skat efter indberetning") == MessageBoxResult.Yes) Process.Start(responseData.PdfFilePath);
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -19,9 +18,6 @@ using Dk.Zentevia.Tax.SAPro.Presentation;
 using Dk.Zentevia.Tax.SAPro.Properties;
 using log4net;
 using IFileSystem = Dk.Zentevia.Tax.Common.Io.IFileSystem;
-using ProgressBar = System.Windows.Controls.ProgressBar;
-using Point = System.Drawing.Point;
-using Size = System.Drawing.Size;
 
 
 namespace Dk.Zentevia.Tax.SAPro.Ui
@@ -86,7 +82,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             Log.Info(AppDomain.CurrentDomain.BaseDirectory + @"SAPro.exe MainWindow STARTED");
             Log.Info("Version: " + Assembly.GetExecutingAssembly().GetName().Version);
 
-            ShowHideColums(_settingsAdapter,true,true);
+            ShowHideColumns(_settingsAdapter,true,true);
 
             if (_presenter.SaProData.SkatteyderData != null)
             {
@@ -221,8 +217,8 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         {
             void UpdateUi()
             {
-                NoCertificateChosenLabel.Content = CertNameOrEmpty();
-                Log.Info("Certifikat fundet: " + NoCertificateChosenLabel.Content);
+                CertificateNameLabel.Content = CertNameOrEmpty();
+                Log.Info("Certifikat fundet: " + CertificateNameLabel.Content);
                 Ui.WindowUtilities.ActivateWindow(this);
             }
 
@@ -307,7 +303,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 Log.Error("EXCEPTION error (ChooseCertificateButton_Click): " + configurationErrorsException?.ToString());
             }
 
-            NoCertificateChosenLabel.Content = CertNameOrEmpty();
+            CertificateNameLabel.Content = CertNameOrEmpty();
             DisableButtons();
         }
 
@@ -423,7 +419,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
             var tempCursor = Cursor;
             Cursor = Cursors.Wait;
-            ShowProgressBarUnblocking(caption: "Indberetter....");
+            ShowProgressBarUnblocking(caption: Const.IndberetterMessage);
             try
             {
                 using (var task = _presenter.IndberetAsTask(cvrSe: CvrSeTextBox.Text))
@@ -437,7 +433,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             }
             catch (Exception exception)
             {
-                var errorStr = $"EXCEPTION ({nameof(IndberetButtonClicked)}): {exception.Message}{' '}{exception.StackTrace}";
+                var errorStr = $"EXCEPTION ({nameof(IndberetButtonClicked)}): {exception.Message} {exception.StackTrace}";
                 Log.Error(errorStr);
                 _winMessages.Show(errorStr);
             }
@@ -461,7 +457,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             {
                 var tempCursor = Cursor;
                 Cursor = Cursors.Wait;
-                ShowProgressBarUnblocking(caption: "Henter R75 data....");
+                ShowProgressBarUnblocking(caption: Const.HenterR75DataMessage);
                 try
                 {
                     using (var task = _presenter.FetchAndMergeSaProDataWithR75DataAsTask(new R75TaskArgs(CvrSeTextBox.Text)))
@@ -473,7 +469,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 }
                 catch (Exception exception)
                 {
-                    var errorStr = $"EXCEPTION ({nameof(HentR75ButtonClicked)}): {exception.Message}{' '}{exception.StackTrace}";
+                    var errorStr = $"EXCEPTION ({nameof(HentR75ButtonClicked)}): {exception.Message} {exception.StackTrace}";
                     Log.Error(errorStr);
                     _winMessages.Show(errorStr);
                 }
@@ -491,13 +487,13 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 
             // showIndberetPanel controls the amount columns, their check boxes and, inversely, the
             // default/deselect buttons.
-            var (showIndberetPanel, viewFeltRubrik, files
+            var (showIndberetPanel, viewFeltRubrik, felter
                 ) = _presenter.ResolveFelterForListView(skatteyderData: _skatteyderData, 
                                                                                  taxPayerData: taxPayerData,
                                                                                  skemaViewModel: skemaViewModel);
 
             // check boxes are enabled if true else they are disabled
-            ShowHideColums(settingsAdapter: _settingsAdapter,
+            ShowHideColumns(settingsAdapter: _settingsAdapter,
                            viewFeltRubrik: viewFeltRubrik,
                            viewFortryktBeloeb: showIndberetPanel);
             FortryktBeloebCheckBox.IsEnabled = showIndberetPanel;
@@ -518,7 +514,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
             // Resetting ItemsSource to null first makes the ListView rebind even when the same
             // collection instance is returned.
             FelterListView.ItemsSource = null;
-            FelterListView.ItemsSource = files;
+            FelterListView.ItemsSource = felter;
         }
 
         /// <summary>
@@ -526,7 +522,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         /// column indexes from the resources stay valid. The resource values must parse as integers
         /// and index existing GridView columns, or Convert or the indexer throws.
         /// </summary>
-        private void ShowHideColums(ISettingsAdapter settingsAdapter,
+        private void ShowHideColumns(ISettingsAdapter settingsAdapter,
                                     bool             viewFeltRubrik,
                                     bool             viewFortryktBeloeb)
         {
@@ -597,7 +593,7 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
         {
             // Both flags are passed as true here, so the Felt and Rubrik columns are shown
             // regardless of the value last computed for the selected schema.
-            ShowHideColums(_settingsAdapter,true,true);
+            ShowHideColumns(_settingsAdapter,true,true);
         }
 
         private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
@@ -607,11 +603,11 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
                 return;
             }
 
-            // When the selected schema has a visible child, the first visible child is shown
-            // instead of the schema itself.
-            var defaultAndVisibleOnly =
+            // When the selected schema has a child, its first child is shown instead of the schema
+            // itself.
+            var firstChild =
                 selectedSkemaViewModel.Children.FirstOrDefault();
-            _selectedSkemaViewModel = defaultAndVisibleOnly ?? selectedSkemaViewModel;
+            _selectedSkemaViewModel = firstChild ?? selectedSkemaViewModel;
 
             ResolveFelterForListView(_selectedSkemaViewModel);
         }

@@ -172,17 +172,17 @@ namespace Dk.Zentevia.Tax.SAPro.Ui
 			XmlResponseTextEditor.Document.Text = text;
 		}
 
-		private static void AppendText(TextEditor xmlRichTextBox, string text)
+		private static void AppendText(TextEditor editor, string text)
 		{
 			// Null or whitespace text is skipped, so setting such text leaves the editor empty.
 			if (string.IsNullOrWhiteSpace(text)) return;
-			xmlRichTextBox.AppendText(text);
+			editor.AppendText(text);
 		}
 
-		private static void SetText(TextEditor xmlRichTextBox, string text)
+		private static void SetText(TextEditor editor, string text)
 		{
-			xmlRichTextBox.Clear();
-			AppendText(xmlRichTextBox, text);
+			editor.Clear();
+			AppendText(editor, text);
 		}
 
 		private string RequestText => XmlRequestTextEditor.Text;

@@ -75,7 +75,7 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
             container.RegisterDecorator<IIndberetter, IndberetterErrorHandlerDecorator>();
 
             container.Register<ISkemaFeltFilterResolver, SkemaFeltFilterResolver>();
-            container.Register<IBasePdSkemaFeltVisibility, BasePdfSkemaFeltVisibility>();
+            container.Register<IBasePdfSkemaFeltVisibility, BasePdfSkemaFeltVisibility>();
             container.Register<IKanIkkeIndberettesSkemaFeltVisibility, KanIkkeIndberettesSkemaFeltVisibility>();
             container.Register<IKanIndberettesFravalgtSkemaFeltVisibility, KanIndberettesFravalgtSkemaFeltVisibility>();
             container.Register<IKanIndberettesTilvalgtSkemaFeltVisibility, KanIndberettesTilvalgtSkemaFeltVisibility>();
