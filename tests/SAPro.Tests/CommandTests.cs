@@ -23,7 +23,7 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
     }
 
     /// <summary>
-    /// J5 (certificate), J8/J9 (the overview PDF's sections), J13 (other person), J16 (Vis XML), J18 (null files): what the
+    /// The certificate, the overview PDF's sections, the other person, Vis XML and the null files: what the
     /// windows start, beneath the windows.
     /// </summary>
     [Collection(MachineStateCollection.Name)]
@@ -50,7 +50,7 @@ namespace Dk.Zentevia.Tax.SAPro.Tests
         {
             var file = Path.Combine(_run.Folder, "j5.crt");
             using (var openssl = Process.Start(new ProcessStartInfo("openssl",
-                       $"req -x509 -newkey rsa:2048 -nodes -keyout \"{file}.key\" -out \"{file}\" -subj /CN=SAPro-J5-test -days 1") { UseShellExecute = false, RedirectStandardError = true }))
+                       $"req -x509 -newkey rsa:2048 -nodes -keyout \"{file}.key\" -out \"{file}\" -subj /CN=SAPro-test -days 1") { UseShellExecute = false, RedirectStandardError = true }))
             {
                 openssl.StandardError.ReadToEnd();
                 openssl.WaitForExit();

@@ -9,7 +9,7 @@ using Xunit;
 namespace Dk.Zentevia.Tax.SAPro.Tests
 {
     /// <summary>
-    /// J2: the domain model built from Data/Saprolayout.xml (-layout) and Data/Resultat.xml (-data).
+    /// The domain model built from Data/Saprolayout.xml (-layout) and Data/Resultat.xml (-data).
     /// </summary>
     public sealed class DomainModelTests : IDisposable
     {

@@ -14,8 +14,8 @@ using static Dk.Zentevia.Tax.SAPro.Presentation.DomainDataPresenter;
 namespace Dk.Zentevia.Tax.SAPro.Tests
 {
     /// <summary>
-    /// J3: R75 for the data's CPR and year, from the stand-in tax server or the -r75file, through IFetchAndMergeR75DataTask
-    /// into the domain model of Data/; J10: AfstemningFeltVisibility over the merged fields; the two messages' round trips.
+    /// R75 for the data's CPR and year, from the stand-in tax server or the -r75file, through IFetchAndMergeR75DataTask
+    /// into the domain model of Data/; AfstemningFeltVisibility over the merged fields; the two messages' round trips.
     /// </summary>
     [Collection(TaxServerCollection.Name)]
     public sealed class R75Tests : IDisposable

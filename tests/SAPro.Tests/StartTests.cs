@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Dk.Zentevia.Tax.SAPro.Tests
 {
-    /// <summary>J1: the start-up path of Program.BuildContainerOrNull, through BaseContainerBuilder.</summary>
+    /// <summary>The start-up path of Program.BuildContainerOrNull, through BaseContainerBuilder.</summary>
     public class StartTests
     {
         private static (string[] Errors, string[] Warnings) Validate(string[] args)

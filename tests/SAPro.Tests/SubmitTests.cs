@@ -12,8 +12,8 @@ using Xunit;
 namespace Dk.Zentevia.Tax.SAPro.Tests
 {
     /// <summary>
-    /// J4: the domain model submitted through IIndberetTask (as DomainDataPresenter.IndberetAsTask does) to the stand-in
-    /// tax server; J17: a hand-made request through MainXmlPresenter as ContainerBuilder composes the XML window.
+    /// The domain model submitted through IIndberetTask (as DomainDataPresenter.IndberetAsTask does) to the stand-in
+    /// tax server; a hand-made request through MainXmlPresenter as ContainerBuilder composes the XML window.
     /// </summary>
     [Collection(TaxServerCollection.Name)]
     public sealed class SubmitTests : IDisposable
