@@ -175,7 +175,7 @@ namespace Dk.Zentevia.Tax.SAPro.Model
         }
 
         /// <summary>
-        /// Null felts carry the skema's definition but are created with ValidForApp false.
+        /// Null felts carry the skema's definition but are created with validForApp false.
         /// </summary>
         internal static Felt BuildNullFelt(IXFelt xFelt)
         {
